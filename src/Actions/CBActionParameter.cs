@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace ZalveTec.Actions
+{
+    /// <summary>
+    /// Abstract base for parameters used in actions.
+    /// </summary>
+    public abstract class CBActionParameter : ScriptableObject
+    {
+        public abstract string ToStringDescription();
+    }
+}

@@ -1,0 +1,24 @@
+using ZalveTec.GameLogic;
+using ZalveTec.Utils;
+using UnityEngine;
+
+namespace ZalveTec.Actions
+{
+	/// <summary>
+	/// Execute the CBActions that are assigned in the public fields in the Unity Editor on Mono Messages
+	/// </summary>
+	public class CBExecuteOnMonoMessage : OnMonoMessage
+	{
+		public CBBaseAction action;
+		public MonoMessagesEnum message;
+
+		protected override void Execute(MonoMessagesEnum message)
+		{
+			// Only the configured message starts the action, and never while it is still active.
+			if (action != null && this.message == message && !action.IsActive())
+			{
+				action.OnStart();
+			}
+		}
+	}
+}

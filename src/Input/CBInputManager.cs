@@ -1,0 +1,5 @@
+using InControl;
+
+namespace ZalveTec.Input
+{
+}

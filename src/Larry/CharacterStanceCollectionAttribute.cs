@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace ZalveTec.Larry
+{
+    public class CharacterStanceCollectionAttribute : PropertyAttribute { }
+}

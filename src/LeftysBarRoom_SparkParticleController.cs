@@ -1,0 +1,54 @@
+using ZalveTec.Expressions;
+using ZalveTec.References;
+using ZalveTec.Systems;
+using UnityEngine;
+
+/// <summary>
+/// Controls a spark particle system. Its starting state comes from an expression, and exposed
+/// actions can turn it on or off later.
+/// </summary>
+public class LeftysBarRoom_SparkParticleController : MonoBehaviour
+{
+    [SerializeField] private new ParticleSystem particleSystem;
+    [SerializeField] private CBBoolExpressionData sparksActiveExpression;
+    private static ExpressionSystem expressionSystem;
+    private bool sparksActive;
+
+    public void RegisterSystem(ExpressionSystem expressionSystem)
+    {
+        LeftysBarRoom_SparkParticleController.expressionSystem = expressionSystem;
+    }
+
+    void Start()
+    {
+        if (expressionSystem == null)
+        {
+            RegisterSystem(SystemManager.GetSystem<ExpressionSystem>());
+        }
+        // The expression is read once, at start. Later changes only reach the particles through
+        // Play and Stop.
+        sparksActive = expressionSystem.Evaluate(sparksActiveExpression);
+
+        // A true result stops the particles and a false result plays them.
+        if (sparksActive)
+        {
+            particleSystem.Stop();
+        }
+        else
+        {
+            particleSystem.Play();
+        }
+    }
+
+    [ExposeMethod]
+    public void Play()
+    {
+        particleSystem.Play();
+    }
+
+    [ExposeMethod]
+    public void Stop()
+    {
+        particleSystem.Stop();
+    }
+}

@@ -1,0 +1,8 @@
+namespace ZalveTec.QuestManagement {
+	/// <summary>
+	/// Empty placeholder class with no members.
+	/// </summary>
+	public class Quest {
+		
+	}
+}

@@ -1,0 +1,42 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace ZalveTec.Utils
+{
+    public partial class ObjectPool<T> : IDisposable
+        where T : Behaviour
+    {
+        /// <summary>
+        /// This part holds only the fields and constructor; createPooledObject is defined in
+        /// another part of the class.
+        /// </summary>
+        private T prefab;
+        private GameObject poolGameObject;
+        private Transform poolTransform;
+        private List<T> objects;
+        
+        /// <summary>
+        /// count objects are created up front; with the default of 0, nothing is created in
+        /// advance.
+        /// </summary>
+        public ObjectPool(T prefab, Transform parentTransform, int count = 0)
+        {
+            this.prefab = prefab;
+            this.poolTransform = parentTransform;
+            this.objects = new List<T>();
+
+            for (int i = 0; i < count; i++)
+            {
+                objects.Add(createPooledObject());
+            }
+        }
+
+        public void Dispose()
+        {
+            // Destroys the parent transform's GameObject, and every child under it, even though
+            // that object was passed in by the caller.
+            UnityEngine.Object.Destroy(poolTransform.gameObject);
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using UnityEngine;
+
+namespace ZalveTec.Utils
+{
+    public class ReorderableListAttribute : PropertyAttribute
+    {
+        public readonly bool showLabel;
+
+        public readonly bool useLabelProperty;
+
+        public readonly string labelProperty;
+
+        public readonly bool useRelativeProperty;
+
+        public readonly string relativeProperty;
+
+        public ReorderableListAttribute(bool showLabel)
+        {
+            this.showLabel = showLabel;
+
+            useLabelProperty = false;
+            labelProperty = string.Empty;
+        }
+
+        public ReorderableListAttribute(bool useLabelProperty = false, string labelProperty = "",
+            bool useRelativeProperty = false, string relativeProperty = "")
+        {
+            showLabel = true;
+
+            this.useLabelProperty = useLabelProperty;
+            this.labelProperty = labelProperty;
+            this.useRelativeProperty = useRelativeProperty;
+            this.relativeProperty = relativeProperty;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace ZalveTec.Utils
+{
+    /// <summary>
+    /// Clamp holds the last value; Repeat loops.
+    /// </summary>
+    public enum WrapModeEnum
+    {
+        Clamp,
+        Repeat,
+    }
+}

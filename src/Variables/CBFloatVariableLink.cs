@@ -1,0 +1,57 @@
+namespace ZalveTec.Variables
+{
+	using ZalveTec.Systems;
+	using ZalveTec.Utils;
+	using System;
+	using UnityEngine;
+
+	/// <summary>
+	/// Inspector field that gets and sets one float variable through the shared VariableSystem.
+	/// </summary>
+	[Serializable]
+	public class CBFloatVariableLink : CBComponent<VariableSystem>
+	{
+		[SerializeField] private CBFloatVariableData variableData;
+
+		private static VariableSystem variableSystem;
+
+		public void RegisterSystem(VariableSystem System)
+		{
+			variableSystem = System;
+		}
+
+		/// <summary>
+		/// Throws VariableDataMissingException when no variable is assigned. The system is looked
+		/// up first, even in that case.
+		/// </summary>
+		public float GetValue()
+		{
+			if (variableSystem == null)
+			{
+				RegisterSystem(SystemManager.GetSystem<VariableSystem>());
+			}
+
+			if (variableData == null)
+			{
+				throw new VariableDataMissingException();
+			}
+
+			return variableSystem.Evaluate(variableData);
+		}
+
+		public void SetValue(float value)
+		{
+			if (variableSystem == null)
+			{
+				RegisterSystem(SystemManager.GetSystem<VariableSystem>());
+			}
+
+			if (variableData == null)
+			{
+				throw new VariableDataMissingException();
+			}
+
+			variableSystem.Set(variableData, value);
+		}
+	}
+}

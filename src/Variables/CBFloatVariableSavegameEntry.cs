@@ -1,0 +1,24 @@
+namespace ZalveTec.Variables
+{
+	using System;
+	using ZalveTec.SavegameSFS;
+
+	/// <summary>
+	/// Serializable holder for a float variable's saved value; the empty constructor is kept for
+	/// serializers.
+	/// </summary>
+	[Serializable]
+	public class CBFloatVariableSavegameEntry
+	{
+		public float Value;
+
+		public CBFloatVariableSavegameEntry()
+		{
+		}
+
+		public CBFloatVariableSavegameEntry(float value)
+		{
+			this.Value = value;
+		}
+	}
+}

@@ -1,0 +1,24 @@
+namespace ZalveTec.Variables
+{
+	using System;
+	using ZalveTec.SavegameSFS;
+
+	/// <summary>
+	/// Serializable holder for an int variable's saved value; the empty constructor is kept for
+	/// serializers.
+	/// </summary>
+	[Serializable]
+	public class CBIntVariableSavegameEntry
+	{
+		public int Value;
+
+		public CBIntVariableSavegameEntry()
+		{
+		}
+
+		public CBIntVariableSavegameEntry(int value)
+		{
+			this.Value = value;
+		}
+	}
+}
