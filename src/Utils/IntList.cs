@@ -2,13 +2,6 @@ using UnityEngine;
 
 namespace ZalveTec.Utils
 {
-    public enum IntListTypeEnum
-    {
-        Shuffle,    // shuffle list after each cycle and become a new random seq
-        Cycle,      // keep looping through the same list
-        Stop,       // stay on the last number
-    };
-
     public abstract class BaseIntList
     {
         protected int size; // the count of integers between 0 and size -1 
