@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using ZalveTec.Systems;
@@ -8,7 +9,8 @@ namespace Start
 {
     /// <summary>
     /// Builds what the boot scene holds: one GameObject with SystemManager and every CBSystem, each
-    /// with the serialized fields that BootScene.json gives it, then activates it as a scene load does.
+    /// with the serialized fields that BootScene.json gives it and its system fields pointing at the
+    /// systems beside it, then activates it as a scene load does.
     /// </summary>
     public static class Boot
     {
@@ -24,8 +26,27 @@ namespace Start
                 Component component = systems.GetComponent(type) ?? systems.AddComponent(type);
                 JsonUtility.FromJsonOverwrite(entry.ToString(), component);
             }
+            foreach (Component component in systems.GetComponents<Component>())
+            {
+                wire(component, systems);
+            }
             systems.SetActive(true);
             return systems;
+        }
+
+        private static void wire(Component component, GameObject systems)
+        {
+            for (Type type = component.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    bool serialized = field.IsPublic || field.IsDefined(typeof(SerializeField), false);
+                    if (serialized && typeof(Component).IsAssignableFrom(field.FieldType) && (UnityEngine.Object)field.GetValue(component) == null)
+                    {
+                        field.SetValue(component, systems.GetComponent(field.FieldType));
+                    }
+                }
+            }
         }
     }
 }

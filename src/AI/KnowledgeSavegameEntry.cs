@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ZalveTec.Databases;
-using ZalveTec.Persistence;
 using ZalveTec.Savegame;
 using ZalveTec.Systems;
 using UnityEngine;

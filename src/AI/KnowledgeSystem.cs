@@ -1,5 +1,4 @@
 using ZalveTec.Databases;
-using ZalveTec.Persistence;
 using ZalveTec.Savegame;
 using ZalveTec.Systems;
 using UnityEngine;

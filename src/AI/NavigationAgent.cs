@@ -1,6 +1,5 @@
 using UnityEngine;
 using ZalveTec.Systems;
-using ZalveTec.Utilities;
 
 namespace ZalveTec.AI
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using ZalveTec.Actions;
 using ZalveTec.Systems;
-using ZalveTec.Utilities;
 
 namespace ZalveTec.AI
 {

@@ -41,7 +41,7 @@ namespace ZalveTec.Actions
 			
 			foreach (ActionAreaAction action in actions)
 			{
-				if(action.Type == ActionAreaType.Enter)
+				if(action.Type == ActionAreaType.ENTER)
 				{
 					// A duplicate enter entry stops setup with an exception instead of silently
 					// replacing the first action.
@@ -74,9 +74,8 @@ namespace ZalveTec.Actions
 		{
 			if(EnterActions.ContainsKey(other.gameObject))
 			{
-                // The action starts directly, without the action system and without checking
-                // whether it is already active.
-                EnterActions[other.gameObject].OnStart();
+                // The action system starts it, unless it is already active.
+                SystemManager.GetSystem<ActionSystem>().StartAction(EnterActions[other.gameObject]);
 			}
 
             // Subscribers are notified for any collider, whether or not it has a mapped action.
@@ -90,7 +89,7 @@ namespace ZalveTec.Actions
 		{
 			if(LeaveActions.ContainsKey(other.gameObject))
 			{
-                LeaveActions[other.gameObject].OnStart();
+                SystemManager.GetSystem<ActionSystem>().StartAction(LeaveActions[other.gameObject]);
 			}
 
             if (OnExitArea != null)

@@ -190,7 +190,7 @@ namespace ZalveTec.Actions
         /// </summary>
         public override void StartExecution()
         {
-            if (state == EnableStateEnum.Activate)
+            if (state == EnableStateEnum.Enable)
             {
                 resolvedAnimator.enabled = true;
             }
@@ -202,7 +202,7 @@ namespace ZalveTec.Actions
 
         public override void SkipExecution()
         {
-            if (state == EnableStateEnum.Activate)
+            if (state == EnableStateEnum.Enable)
             {
                 resolvedAnimator.enabled = true;
             }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using ZalveTec.Systems;
 
 namespace ZalveTec.Actions
 {
@@ -18,7 +19,7 @@ namespace ZalveTec.Actions
 			// A trigger while the action is still running is ignored instead of restarting it.
 			if (!Action.IsActive())
 			{
-				Action.OnStart();
+				SystemManager.GetSystem<ActionSystem>().StartAction(Action);
 			}
 		}
 

@@ -26,7 +26,7 @@ namespace ZalveTec.Actions
 		{
 			// True on every frame a key is held, so StartAction is called repeatedly while any key
 			// is down.
-			if (Input.anyKey)
+			if (UnityEngine.Input.anyKey)
 			{
                 actionSystem.StartAction(LinkedAction);
 			}

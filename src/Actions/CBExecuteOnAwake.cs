@@ -1,4 +1,5 @@
 using UnityEngine;
+using ZalveTec.Systems;
 
 namespace ZalveTec.Actions
 {
@@ -15,7 +16,7 @@ namespace ZalveTec.Actions
 			// already running.
 			if (action != null && !action.IsActive())
 			{
-				action.OnStart();
+				SystemManager.GetSystem<ActionSystem>().StartAction(action);
 			}
 		}
 	}

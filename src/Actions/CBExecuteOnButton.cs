@@ -14,7 +14,7 @@ namespace ZalveTec.Actions
 		public ButtonEventType EventType;
 
 		/// <summary>
-		/// Must be an axis name defined in the Input Manager; Input.GetButton throws on unknown
+		/// Must be an axis name defined in the Input Manager; UnityEngine.Input.GetButton throws on unknown
 		/// names.
 		/// </summary>
 		[InputAxis]
@@ -42,7 +42,7 @@ namespace ZalveTec.Actions
 			switch (EventType)
 			{
 				case ButtonEventType.KeyDown:
-					if (Input.GetButtonDown(ButtonId))
+					if (UnityEngine.Input.GetButtonDown(ButtonId))
 					{
 						Execute();
 					}
@@ -50,14 +50,14 @@ namespace ZalveTec.Actions
 
 				// Fires on every frame while held, not once per press.
 				case ButtonEventType.KeyPressed:
-					if (Input.GetButton(ButtonId))
+					if (UnityEngine.Input.GetButton(ButtonId))
 					{
 						Execute();
 					}
 					break;
 
 				case ButtonEventType.KeyUp:
-					if (Input.GetButtonUp(ButtonId))
+					if (UnityEngine.Input.GetButtonUp(ButtonId))
 					{
 						Execute();
 					}

@@ -36,7 +36,7 @@ namespace ZalveTec.Actions
 			switch (EventType)
 			{
 				case KeyEventType.KeyDown:
-					if (Input.GetKeyDown(Key))
+					if (UnityEngine.Input.GetKeyDown(Key))
 					{
 						Execute();
 					}
@@ -44,14 +44,14 @@ namespace ZalveTec.Actions
 
 				// Fires on every frame the key is held; use KeyDown for a single trigger.
 				case KeyEventType.KeyPressed:
-					if (Input.GetKey(Key))
+					if (UnityEngine.Input.GetKey(Key))
 					{
 						Execute();
 					}
 					break;
 
 				case KeyEventType.KeyUp:
-					if (Input.GetKeyUp(Key))
+					if (UnityEngine.Input.GetKeyUp(Key))
 					{
 						Execute();
 					}

@@ -1,6 +1,7 @@
 using ZalveTec.GameLogic;
 using ZalveTec.Utils;
 using UnityEngine;
+using ZalveTec.Systems;
 
 namespace ZalveTec.Actions
 {
@@ -17,7 +18,7 @@ namespace ZalveTec.Actions
 			// Only the configured message starts the action, and never while it is still active.
 			if (action != null && this.message == message && !action.IsActive())
 			{
-				action.OnStart();
+				SystemManager.GetSystem<ActionSystem>().StartAction(action);
 			}
 		}
 	}

@@ -41,7 +41,7 @@ namespace ZalveTec.Actions
         {
             // Checked every update, so a key still held when the command starts ends it on the
             // first update.
-            if(Input.anyKey)
+            if(UnityEngine.Input.anyKey)
             {
                 done = true;
             }
@@ -92,10 +92,10 @@ namespace ZalveTec.Actions
             switch (buttonEvent)
             {
                 case UpDownEnum.Up:
-                    done = Input.GetButtonUp(buttonID.AxisName);
+                    done = UnityEngine.Input.GetButtonUp(buttonID.AxisName);
                     break;
                 case UpDownEnum.Down:
-                    done = Input.GetButtonDown(buttonID.AxisName);
+                    done = UnityEngine.Input.GetButtonDown(buttonID.AxisName);
                     break;
                 default:
                     break;
@@ -144,10 +144,10 @@ namespace ZalveTec.Actions
             switch (keyEvent)
             {
                 case UpDownEnum.Up:
-                    done = Input.GetKeyUp(key);
+                    done = UnityEngine.Input.GetKeyUp(key);
                     break;
                 case UpDownEnum.Down:
-                    done = Input.GetKeyDown(key);
+                    done = UnityEngine.Input.GetKeyDown(key);
                     break;
                 default:
                     break;
@@ -155,7 +155,7 @@ namespace ZalveTec.Actions
 
             // Any held key also finishes it, so in practice the chosen key and event make no
             // difference.
-            if (Input.anyKey)
+            if (UnityEngine.Input.anyKey)
             {
                 done = true;
             }
@@ -205,10 +205,10 @@ namespace ZalveTec.Actions
                 case UpDownEnum.Up:
                     // The enum value is cast straight to Unity's button index, where 0 is left, 1
                     // is right and 2 is middle.
-                    done = Input.GetMouseButtonUp((int)button);
+                    done = UnityEngine.Input.GetMouseButtonUp((int)button);
                     break;
                 case UpDownEnum.Down:
-                    done = Input.GetMouseButtonDown((int)button);
+                    done = UnityEngine.Input.GetMouseButtonDown((int)button);
                     break;
                 default:
                     break;

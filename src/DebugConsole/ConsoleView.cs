@@ -49,7 +49,7 @@ namespace ZalveTec.DebugConsole
         private void Update()
         {
             // Tab only opens the panel; closing it is left to the controller's visibility event.
-            if (Input.GetKeyUp(KeyCode.Tab) && !viewContainer.activeSelf)
+            if (UnityEngine.Input.GetKeyUp(KeyCode.Tab) && !viewContainer.activeSelf)
             {
                 toggleVisibility();
             }

@@ -1,6 +1,5 @@
 using System.Collections;
 using ZalveTec.Actions;
-using ZalveTec.Inventories;
 using ZalveTec.Systems;
 using ZalveTec.Utils;
 using UnityEngine;

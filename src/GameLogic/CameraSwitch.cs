@@ -76,7 +76,7 @@ public class CameraSwitch : MonoBehaviour
         // An empty key array never counts as pressed.
         foreach (var keyCode in keyCodes)
         {
-            isKeyPressed = Input.GetKey(keyCode);
+            isKeyPressed = UnityEngine.Input.GetKey(keyCode);
             if (isKeyPressed)
             {
                 break;

@@ -32,9 +32,9 @@ public class GamepadLook : MonoBehaviour
         if (axes == RotationAxes.MouseXAndY)
         {
             // The axis names must exist in the Input Manager.
-            float rotationX = cachedTransform.localEulerAngles.y + Input.GetAxis("GamePad_Rotation_Horizontal") * sensitivityX;
+            float rotationX = cachedTransform.localEulerAngles.y + UnityEngine.Input.GetAxis("GamePad_Rotation_Horizontal") * sensitivityX;
 
-            rotationY += Input.GetAxis("GamePad_Rotation_Vertical") * sensitivityY;
+            rotationY += UnityEngine.Input.GetAxis("GamePad_Rotation_Vertical") * sensitivityY;
             rotationY = Mathf.Clamp(rotationY, minimumY, maximumY);
 
             // Negated because a positive X rotation pitches the view down.
@@ -43,11 +43,11 @@ public class GamepadLook : MonoBehaviour
         else if (axes == RotationAxes.MouseX)
         {
             // Rotate turns in local space by this frame's yaw only.
-            cachedTransform.Rotate(0, Input.GetAxis("GamePad_Rotation_Horizontal") * sensitivityX, 0);
+            cachedTransform.Rotate(0, UnityEngine.Input.GetAxis("GamePad_Rotation_Horizontal") * sensitivityX, 0);
         }
         else
         {
-            rotationY += Input.GetAxis("GamePad_Rotation_Vertical") * sensitivityY;
+            rotationY += UnityEngine.Input.GetAxis("GamePad_Rotation_Vertical") * sensitivityY;
             rotationY = Mathf.Clamp(rotationY, minimumY, maximumY);
 
             cachedTransform.localEulerAngles = new Vector3(-rotationY, cachedTransform.localEulerAngles.y, 0);

@@ -1,5 +1,4 @@
 using ZalveTec.Actions;
-using ZalveTec.Inventories;
 using ZalveTec.Systems;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using ZalveTec.Actions;
 using ZalveTec.Databases;
-using ZalveTec.Inventories;
 using ZalveTec.Systems;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using ZalveTec.Actions;
-using ZalveTec.Inventories;
 using ZalveTec.Systems;
 using ZalveTec.Utils;
 using UnityEngine;
@@ -23,10 +22,11 @@ namespace ZalveTec.GlobalState {
 
         }
 
-        /// <summary>
-        /// Uses the static reference as already registered; it is not looked up here.
-        /// </summary>
         public override void StartExecution() {
+            if (globalsSystem == null) {
+                RegisterSystem(SystemManager.GetSystem<GlobalStateSystem>());
+            }
+
             globalsSystem.SetInputState(inputState);
         }
 

@@ -17,8 +17,8 @@ namespace ZalveTec.InputModule
 			if (
 		        ignoreMousePosition ||
 				( 
-					Input.mousePosition.x >= 0f && Input.mousePosition.x <= Screen.currentResolution.width && 
-					Input.mousePosition.y >= 0f && Input.mousePosition.y <= Screen.currentResolution.height
+					UnityEngine.Input.mousePosition.x >= 0f && UnityEngine.Input.mousePosition.x <= Screen.currentResolution.width && 
+					UnityEngine.Input.mousePosition.y >= 0f && UnityEngine.Input.mousePosition.y <= Screen.currentResolution.height
 				)
             ) {
                 ExecuteEvents.ExecuteHierarchy ( gameObject, eventData, CBEventHandler.areaEnterHandler );
@@ -30,8 +30,8 @@ namespace ZalveTec.InputModule
 			if (
 				ignoreMousePosition ||
 				(
-					Input.mousePosition.x >= 0f && Input.mousePosition.x <= Screen.currentResolution.width &&
-					Input.mousePosition.y >= 0f && Input.mousePosition.y <= Screen.currentResolution.height
+					UnityEngine.Input.mousePosition.x >= 0f && UnityEngine.Input.mousePosition.x <= Screen.currentResolution.width &&
+					UnityEngine.Input.mousePosition.y >= 0f && UnityEngine.Input.mousePosition.y <= Screen.currentResolution.height
 				)
 			) {
 				ExecuteEvents.ExecuteHierarchy ( gameObject, eventData, CBEventHandler.areaExitHandler );

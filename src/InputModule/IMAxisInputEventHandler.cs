@@ -43,7 +43,7 @@ namespace ZalveTec.InputModule
         
         public bool Execute(EventSystem eventSystem, GameObject gameObject )
         {
-            Vector2 axisInput = ( Vector2.right * Input.GetAxis ( horizontalAxisInput ) ) + ( Vector2.up * Input.GetAxis ( verticalAxisInput ) );
+            Vector2 axisInput = ( Vector2.right * UnityEngine.Input.GetAxis ( horizontalAxisInput ) ) + ( Vector2.up * UnityEngine.Input.GetAxis ( verticalAxisInput ) );
             // Sends nothing when both axes read zero.
             if ( axisInput.sqrMagnitude > 0 ) {
                 BaseEventData eventData = new AxisInputEventData ( eventSystem, axisInput );

@@ -38,7 +38,7 @@ namespace ZalveTec.InputModule
 
         public bool Execute(EventSystem eventSystem, GameObject gameObject )
         {
-            if ( Input.GetButtonDown( cancelButton ) ) {
+            if ( UnityEngine.Input.GetButtonDown( cancelButton ) ) {
                 BaseEventData baseEventData = new BaseEventData ( eventSystem );
                 ExecuteEvents.ExecuteHierarchy ( gameObject, baseEventData, ExecuteEvents.cancelHandler );
 

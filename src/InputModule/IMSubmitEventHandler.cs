@@ -38,7 +38,7 @@ namespace ZalveTec.InputModule
 
         public bool Execute(EventSystem eventSystem, GameObject gameGameObject )
         {
-            if ( Input.GetButtonDown(submitButton) ) {
+            if ( UnityEngine.Input.GetButtonDown(submitButton) ) {
                 BaseEventData baseEventData = new BaseEventData ( eventSystem );
                 ExecuteEvents.ExecuteHierarchy ( gameGameObject, baseEventData, ExecuteEvents.submitHandler );
             }

@@ -1,5 +1,5 @@
 using ZalveTec.Utils;
-using ZalveTec.Utils.Easing;
+using static ZalveTec.Utils.Easing;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;

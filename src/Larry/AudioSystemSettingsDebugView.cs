@@ -60,7 +60,7 @@ namespace ZalveTec.Larry
         /// </summary>
         private void LateUpdate()
         {
-            if (DebugExtension.isDeveloper() && Input.GetKeyDown(KeyCode.F11))
+            if (DebugExtension.isDeveloper() && UnityEngine.Input.GetKeyDown(KeyCode.F11))
                 _displayGUI = !_displayGUI;
         }
         /// <summary>

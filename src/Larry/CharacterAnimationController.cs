@@ -1,6 +1,5 @@
 using ZalveTec.Actions;
 using ZalveTec.AI;
-using ZalveTec.Base;
 using ZalveTec.Databases;
 using ZalveTec.Extensions;
 using ZalveTec.GlobalState;

@@ -3,7 +3,6 @@ using UnityEngine;
 
 using ZalveTec.Expressions;
 using ZalveTec.Systems;
-using ZalveTec.Debug;
 using ZalveTec.Utils;
 
 using ZalveTec.AI;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ZalveTec.Debug;
 
 using ZalveTec.Actions;
 using ZalveTec.Systems;

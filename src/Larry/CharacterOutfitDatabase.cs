@@ -5,7 +5,6 @@ using ZalveTec.Actions;
 using ZalveTec.Databases;
 using ZalveTec.Utils;
 using ZalveTec.Expressions;
-using ZalveTec.Localization;
 using ZalveTec.StyleDef;
 
 using ZalveTec.AI;

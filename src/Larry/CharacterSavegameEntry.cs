@@ -8,7 +8,6 @@ using ZalveTec.Savegame;
 using ZalveTec.Systems;
 using ZalveTec.AI;
 
-using Value = ZalveTec.Expressions.CBExpression.ExpressionValue;
 
 namespace ZalveTec.Larry {
     /// <summary>

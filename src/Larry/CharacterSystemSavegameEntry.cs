@@ -7,7 +7,6 @@ using ZalveTec.Systems;
 using ZalveTec.AI;
 using ZalveTec.Utils;
 
-using Value = ZalveTec.Expressions.CBExpression.ExpressionValue;
 
 namespace ZalveTec.Larry {
     /// <summary>

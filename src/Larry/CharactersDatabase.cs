@@ -1,13 +1,11 @@
 using UnityEngine;
 
 
-using ZalveTec.Debug;
 
 using ZalveTec.Actions;
 using ZalveTec.Databases;
 using ZalveTec.Utils;
 using ZalveTec.Expressions;
-using ZalveTec.Localization;
 using ZalveTec.StyleDef;
 
 

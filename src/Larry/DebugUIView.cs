@@ -90,7 +90,7 @@ namespace ZalveTec.Larry
 		{
 			// Only developers can toggle the overlay; the serialized field sets its starting
 			// state.
-			if (DebugExtension.isDeveloper() && Input.GetKeyDown(KeyCode.F9))
+			if (DebugExtension.isDeveloper() && UnityEngine.Input.GetKeyDown(KeyCode.F9))
 			{
 				historyActive = !historyActive;
 			}

@@ -1,5 +1,4 @@
 using ZalveTec.Actions;
-using ZalveTec.Hypertext;
 using ZalveTec.Systems;
 using ZalveTec.Utils;
 using UnityEngine;

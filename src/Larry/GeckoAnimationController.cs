@@ -1,6 +1,5 @@
 using System.Collections;
 using ZalveTec.Actions;
-using ZalveTec.Builders;
 using ZalveTec.Expressions;
 using ZalveTec.References;
 using ZalveTec.Systems;

@@ -6,12 +6,8 @@ using TMPro;
 using ZalveTec.Systems;
 using ZalveTec.Settings;
 using ZalveTec.Databases;
-using ZalveTec.Flow.UI;
 using ZalveTec.Localisation;
-using ZalveTec.Responsibilities;
-using ZalveTec.SFX.UI;
 using ZalveTec.Utils;
-using ZalveTec.Utils.Easing;
 
 namespace ZalveTec.Larry
 {

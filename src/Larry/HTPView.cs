@@ -5,11 +5,7 @@ using System.Collections.Generic;
 
 using ZalveTec.Systems;
 using ZalveTec.GlobalState;
-using ZalveTec.Levels;
-using ZalveTec.Moves;
 
-using ZalveTec.CBebug;
-using ZalveTec.EventSystem;
 using ZalveTec.Utils;
 using ZalveTec.Databases;
 using ZalveTec.References;

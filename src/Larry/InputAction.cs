@@ -3,7 +3,6 @@ using UnityEngine;
 using InControl;
 using ZalveTec.AI;
 using ZalveTec.Cameras;
-using ZalveTec.Inventory;
 using ZalveTec.Actions;
 
 namespace ZalveTec.Larry

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Timeline;
 using UnityEngine.Playables;
 using ZalveTec.Math;
 using ZalveTec.Nodes;

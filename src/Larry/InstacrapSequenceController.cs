@@ -3,12 +3,10 @@ using UnityEngine.EventSystems;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityEngine.Playables;
-using UnityEngine.Timeline;
 using TMPro;
 using ZalveTec.References;
 using ZalveTec.Systems;
 using ZalveTec.Utils;
-using ZalveTec.Mathematics;
 using ZalveTec.Databases;
 
 

@@ -9,7 +9,6 @@ using UnityEngine.EventSystems;
 using ZalveTec.Databases;
 using ZalveTec.Systems;
 using ZalveTec.Utils;
-using ZalveTec.Mathematics;
 
 namespace ZalveTec.Larry
 {

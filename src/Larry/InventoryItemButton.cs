@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using ZalveTec.Utils;
-using ZalveTec.Utils.Easing;
 using ZalveTec.Extensions;
 using System.Collections.Generic;
 

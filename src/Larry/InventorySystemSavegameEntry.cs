@@ -1,4 +1,3 @@
-using ModularFramework.Core;
 using UnityEngine;
 
 using ZalveTec.Databases;

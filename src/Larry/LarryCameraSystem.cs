@@ -5,7 +5,6 @@ using UnityEngine.Rendering.PostProcessing;
 using ZalveTec.Databases;
 using ZalveTec.Cameras;
 using ZalveTec.Systems;
-using ZalveTec.Callbacks;
 using ZalveTec.Extensions;
 using ZalveTec.Utils;
 

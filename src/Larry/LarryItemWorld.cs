@@ -1,4 +1,3 @@
-using ZalveTec.Conditions;
 using ZalveTec.Databases;
 using ZalveTec.References;
 using ZalveTec.Services;

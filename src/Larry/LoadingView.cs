@@ -6,7 +6,6 @@ using UnityEngine.SceneManagement;
 using ZalveTec.Systems;
 
 using ZalveTec.Databases;
-using ZalveTec.EventSystem;
 using ZalveTec.Utils;
 
 namespace ZalveTec.Larry

@@ -57,7 +57,7 @@ namespace ZalveTec.Larry
         private void LateUpdate()
         {
             // F2 toggles the panel, but only when DebugExtension.isDeveloper() is true.
-            if (DebugExtension.isDeveloper() && Input.GetKeyDown(KeyCode.F2))
+            if (DebugExtension.isDeveloper() && UnityEngine.Input.GetKeyDown(KeyCode.F2))
             {
                 _displayGUI = !_displayGUI;
             }

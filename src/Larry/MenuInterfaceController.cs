@@ -5,8 +5,6 @@ using UnityEngine;
 using ZalveTec.Systems;
 using ZalveTec.GlobalState;
 
-using ZalveTec.CBebug;
-using ZalveTec.EventSystem;
 using ZalveTec.Actions;
 
 namespace ZalveTec.Larry

@@ -32,7 +32,7 @@ namespace ZalveTec.Larry
 		/// </summary>
 		public override Vector2 GetCursorPosition(InputContext inputContext, Vector2 position)
 		{
-			return Input.mousePosition;
+			return UnityEngine.Input.mousePosition;
 		}
 
 		/// <summary>
@@ -188,7 +188,7 @@ namespace ZalveTec.Larry
 		{
 			if( context.ActiveCamera != null && context.ActiveCamera.Camera != null )
 			{
-				targetPosition = context.ActiveCamera.Camera.ScreenToWorldPoint(Input.mousePosition);
+				targetPosition = context.ActiveCamera.Camera.ScreenToWorldPoint(UnityEngine.Input.mousePosition);
 				return true;
 			}
 			return false;

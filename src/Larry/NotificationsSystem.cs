@@ -1,6 +1,4 @@
 using UnityEngine;
-using ModularFramework.Core;
-using ModularFramework.Helper;
 using System.Collections.Generic;
 using ZalveTec.Databases;
 using ZalveTec.Systems;

@@ -530,7 +530,7 @@ namespace ZalveTec.Larry {
             }
         }
 
-        private void onInputDeviceChangedEvent(InControl.InputDevice inputDevice) {
+        private void onInputDeviceChangedEvent(global::InControl.InputDevice inputDevice) {
             updateInteractableState();
             updateSelectedGameObject();}
 

@@ -1,6 +1,5 @@
 using ZalveTec.Actions;
 using ZalveTec.Databases;
-using ZalveTec.Hypertext;
 using ZalveTec.Localisation;
 using ZalveTec.Systems;
 using UnityEngine;

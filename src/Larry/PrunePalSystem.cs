@@ -52,8 +52,8 @@ namespace ZalveTec.Larry
                 systemData.EnablePrunePal();
                 throwPrunePalEnabledEvent(
                     systemData.IsPrunepalEnabled() 
-					? EnableStateEnum.Enabled 
-					: EnableStateEnum.Disabled);
+					? EnableStateEnum.Enable 
+					: EnableStateEnum.Disable);
             }
         }
 
@@ -63,7 +63,7 @@ namespace ZalveTec.Larry
         /// </summary>
         public bool GetEnabledState()
         {
-            return piSystem.GetEnabledState() == EnableStateEnum.Enabled
+            return piSystem.GetEnabledState() == EnableStateEnum.Enable
                    && systemData.IsPrunepalEnabled();
         }
 

@@ -1,6 +1,5 @@
 using ZalveTec.Expressions;
 using ZalveTec.Nodes;
-using ZalveTec.Pan;
 using ZalveTec.Systems;
 using UnityEngine;
 using ZalveTec.Databases;

@@ -53,7 +53,7 @@ namespace ZalveTec.Larry
         {
             if (DebugExtension.isDeveloper())
             {
-                if (Input.GetKeyDown(KeyCode.F11))
+                if (UnityEngine.Input.GetKeyDown(KeyCode.F11))
                 {
                     this._displayGUI = !this._displayGUI;
                 }

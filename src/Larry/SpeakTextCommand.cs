@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.Playables;
 
 using ZalveTec.Actions;
-using ZalveTec.Attributes;
 using ZalveTec.Databases;
 using ZalveTec.Localisation;
 using ZalveTec.Systems;

@@ -7,7 +7,6 @@ using ZalveTec.StyleDef;
 using ZalveTec.Systems;
 using UnityEngine;
 using UnityEngine.UI;
-using Yarn;
 
 namespace ZalveTec.Larry {
     /// <summary>

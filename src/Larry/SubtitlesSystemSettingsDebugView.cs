@@ -38,7 +38,7 @@ namespace ZalveTec.Larry {
             // The key is ignored for non-developers, so the overlay can never open in a normal
             // build.
             if (DebugExtension.isDeveloper()) {
-                if (Input.GetKeyDown(KeyCode.F11)) {
+                if (UnityEngine.Input.GetKeyDown(KeyCode.F11)) {
                     _displayGUI = !_displayGUI;
                 }
             }

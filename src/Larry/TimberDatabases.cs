@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using ZalveTec.Databases;
 using UnityEngine;
 using ZalveTec.Localisation;
-using ZalveTec.Profiles;
 using ZalveTec.Utils;
 
 namespace ZalveTec.Larry {

@@ -13,9 +13,9 @@ namespace ZalveTec.Larry
 		[SerializeField]
 		private Image pictureImage = null;
 		[SerializeField]
-		private TMPro.TextMeshProUGUI realNameTextbox = null;
+		private global::TMPro.TextMeshProUGUI realNameTextbox = null;
 		[SerializeField]
-		private TMPro.TextMeshProUGUI userNameTextbox = null;
+		private global::TMPro.TextMeshProUGUI userNameTextbox = null;
 		[Space]
 		[SerializeField]
 		private GameObject notificationObject = null;

@@ -1,4 +1,3 @@
-using ZalveTec.API;
 using ZalveTec.Databases;
 using ZalveTec.References;
 using ZalveTec.Systems;

@@ -6,7 +6,6 @@ using ZalveTec.Databases;
 using ZalveTec.Actions;
 using ZalveTec.Math;
 using ZalveTec.Utils;
-using ZalveTec.Mathematics;
 
 namespace ZalveTec.Larry
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using ZalveTec.Actions;
-using ZalveTec.Attributes;
 using ZalveTec.Databases;
 using ZalveTec.Savegame;
 using ZalveTec.Systems;

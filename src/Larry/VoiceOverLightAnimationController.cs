@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using ZalveTec.Attributes;
 using ZalveTec.Databases;
 using ZalveTec.Systems;
 

@@ -3,7 +3,6 @@ using System.Collections;
 
 using UnityEngine;
 
-using ZalveTec.Attributes;
 using ZalveTec.Localisation;
 using ZalveTec.Systems;
 using ZalveTec.Databases;

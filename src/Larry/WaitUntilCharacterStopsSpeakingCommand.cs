@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using ZalveTec.Actions;
-using ZalveTec.Attributes;
 using ZalveTec.Databases;
 using ZalveTec.Systems;
 

@@ -7,6 +7,7 @@ using UnityEngine;
 namespace ZalveTec.Platforms {
 	[CBStatementMenuEntry("Global/Platform/Set Platform")]
 	public class SetPlatformCommand : CBCommand, CBComponent<PlatformSystem> {
+		[SerializeField]
 		[CBDatabaseRefType(typeof(PlatformSystem))]
 		private CBDatabaseRef platformRef;
 

@@ -12,5 +12,8 @@ namespace ZalveTec.QuestManagement {
 
 		[SerializeField]
 		private int order;
+
+		public Sprite Sprite { get { return sprite; } }
+		public int Order { get { return order; } }
 	}
 }

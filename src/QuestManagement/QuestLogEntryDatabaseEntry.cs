@@ -23,5 +23,10 @@ namespace ZalveTec.QuestManagement {
 
 		[SerializeField]
 		private CBBoolExpressionData UnlockCondition;
+
+		public CBDatabaseRef QuestRef { get { return Quest; } }
+		public CBDatabaseRef TextRef { get { return Text; } }
+		public int Order { get { return order; } }
+		public CBBoolExpressionData Unlock { get { return UnlockCondition; } }
 	}
 }

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.Linq;
 using ZalveTec.Databases;
 using ZalveTec.Expressions;
+using ZalveTec.Localisation;
 using ZalveTec.Systems;
 using UnityEngine;
 
@@ -34,18 +36,32 @@ namespace ZalveTec.QuestManagement {
 		}
 
 		/// <summary>
-		/// These queries currently return null, so callers must handle a null list.
+		/// Every quest giver with its sprite, in the database's order values.
 		/// </summary>
 		public List<QuestGiverData> GetQuestGivers( ) {
-			return null;
+			return CBDatabaseManager.GetDatabase<QuestGiverDatabase>().OrderBy(giver => giver.Order)
+				.Select(giver => new QuestGiverData { giverReference = new CBDatabaseRef(giver.EntryKey.KeyID), giverSprite = giver.Sprite })
+				.ToList();
 		}
 
+		/// <summary>
+		/// The giver's quests in order, with their localised name and whether their win condition holds.
+		/// </summary>
 		public List<QuestData> GetQuests( CBDatabaseRef questGiverReference ) {
-			return null;
+			LocalisationSystem localisationSystem = SystemManager.GetSystem<LocalisationSystem>();
+			return CBDatabaseManager.GetDatabase<QuestsDatabase>().Where(quest => quest.Giver.KeyId == questGiverReference.KeyId).OrderBy(quest => quest.Order)
+				.Select(quest => new QuestData { questReference = new CBDatabaseRef(quest.EntryKey.KeyID), questName = localisationSystem.GetText(quest.Name), questDone = expressionSystem.Evaluate(quest.Win) })
+				.ToList();
 		}
 
+		/// <summary>
+		/// The quest's log entries whose unlock condition holds, in order, with their localised text.
+		/// </summary>
 		public List<QuestEntryData> GetQuestEntries( CBDatabaseRef questReference ) {
-			return null;
+			LocalisationSystem localisationSystem = SystemManager.GetSystem<LocalisationSystem>();
+			return CBDatabaseManager.GetDatabase<QuestLogEntryDatabase>().Where(entry => entry.QuestRef.KeyId == questReference.KeyId && expressionSystem.Evaluate(entry.Unlock)).OrderBy(entry => entry.Order)
+				.Select(entry => new QuestEntryData { questEntryReference = new CBDatabaseRef(entry.EntryKey.KeyID), entryName = localisationSystem.GetText(entry.TextRef) })
+				.ToList();
 		}
 
 		#region Events

@@ -22,5 +22,10 @@ namespace ZalveTec.QuestManagement {
 
 		[SerializeField]
 		private int order;
+
+		public CBDatabaseRef Name { get { return QuestName; } }
+		public CBDatabaseRef Giver { get { return QuestGiver; } }
+		public CBBoolExpressionData Win { get { return WinCondition; } }
+		public int Order { get { return order; } }
 	}
 }

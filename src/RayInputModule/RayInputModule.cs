@@ -81,7 +81,7 @@ namespace ZalveTec.RayInputModule {
 		/// </summary>
 		public override void Process()
 		{
-			if (eventProcessingEnabled == EnableStateEnum.ENABLED) {
+			if (eventProcessingEnabled == EnableStateEnum.Enable) {
 				RayEventData rayPointerData = GetRayPointerData();
 				GameObject currentObject = base.eventSystem.currentSelectedGameObject;
 				GameObject currentOverObject = rayPointerData.pointerCurrentRaycast.gameObject;

@@ -17,11 +17,11 @@ namespace ZalveTec.Savegame {
 
 		public override void ResolveReferences( IExposedPropertyTable resolver ) { }
 
-		/// <summary>
-		/// Unlike the other commands, this never looks the system up, so RegisterSystem must run
-		/// first.
-		/// </summary>
 		public override void StartExecution() {
+			if ( savegameSystem == null ) {
+				RegisterSystem(SystemManager.GetSystem<SavegameSystem>());
+			}
+
 			savegameSystem.ClearSavegame(id);
 		}
 

@@ -82,7 +82,7 @@ namespace ZalveTec.SceneTools
                     for( int c=0; c<meshCount; c++ )
                     {
                         MeshFilter              filter          = materialMeshData[c].Filter;
-                        MeshRenderer            renderer        = materialMeshData[c].Renderer;
+                        MeshRenderer            sourceRenderer  = materialMeshData[c].Renderer;
 
                         // The world matrix bakes each source's position, rotation and scale into
                         // the vertices, so the combined child shows them in world space.
@@ -90,8 +90,8 @@ namespace ZalveTec.SceneTools
                         meshCombineInstance[c].mesh                     = filter.sharedMesh;
                         // These offsets are carried per instance so that baked lightmap UVs still
                         // line up after the merge.
-                        meshCombineInstance[c].lightmapScaleOffset      = renderer.lightmapScaleOffset;
-                        meshCombineInstance[c].realtimeLightmapScaleOffset = renderer.realtimeLightmapScaleOffset;
+                        meshCombineInstance[c].lightmapScaleOffset      = sourceRenderer.lightmapScaleOffset;
+                        meshCombineInstance[c].realtimeLightmapScaleOffset = sourceRenderer.realtimeLightmapScaleOffset;
                     }
 
                     GameObject          meshGO          = new GameObject( "combine_mesh_" + material.name );

@@ -18,7 +18,7 @@ namespace ZalveTec.Test {
         private void Update() {
             // Escape on release skips all running actions; requires actionSystem to be registered
             // first.
-            if (Input.GetKeyUp(KeyCode.Escape)) {
+            if (UnityEngine.Input.GetKeyUp(KeyCode.Escape)) {
                 actionSystem.SkipActions();
             }
         }

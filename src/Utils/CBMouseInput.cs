@@ -36,27 +36,27 @@ namespace ZalveTec.Utils
 
         public static bool GetMouseButton(MouseButtonsEnum button)
         {
-            return Input.GetMouseButton((int) button);
+            return UnityEngine.Input.GetMouseButton((int) button);
         }
 
         public static bool GetMouseButtonUp(MouseButtonsEnum button)
         {
-            return Input.GetMouseButtonUp((int) button);
+            return UnityEngine.Input.GetMouseButtonUp((int) button);
         }
 
         public static bool GetMouseButtonDown(MouseButtonsEnum button)
         {
-            return Input.GetMouseButtonDown((int) button);
+            return UnityEngine.Input.GetMouseButtonDown((int) button);
         }
 
         public static bool GetScrollUp()
         {
-            return Input.mouseScrollDelta.y > 0;
+            return UnityEngine.Input.mouseScrollDelta.y > 0;
         }
 
         public static bool GetScrollDown()
         {
-            return Input.mouseScrollDelta.y < 0;
+            return UnityEngine.Input.mouseScrollDelta.y < 0;
         }
 
         public static bool GetSingleClick()

@@ -261,7 +261,7 @@ namespace ZalveTec.Utils
                 touchpadDown = touchpadReleased = touchpadTap = false;
 
                 // The left mouse button is the only input read here.
-                bool isMouseButtonDown = Input.GetMouseButton(0);
+                bool isMouseButtonDown = UnityEngine.Input.GetMouseButton(0);
 
                 // State changes only on an edge; while the button is held, only the drag delta is
                 // refreshed.
@@ -270,7 +270,7 @@ namespace ZalveTec.Utils
                     if(isMouseButtonDown)   //on button down
                     {
                         timeOnTouchpadDown = Time.time;
-                        Vector3 pointer = Input.mousePosition;
+                        Vector3 pointer = UnityEngine.Input.mousePosition;
                         pointerPositionOnTouchpadDown = pointer;
 
                         pointerPositionChangedSinceButtonDown = Vector3.zero;
@@ -295,7 +295,7 @@ namespace ZalveTec.Utils
                 {
                     // The delta is not recomputed on the release frame or afterwards. After
                     // release it holds the last held frame's value until the next press zeroes it.
-                    Vector3 pointer = Input.mousePosition;
+                    Vector3 pointer = UnityEngine.Input.mousePosition;
                     // This is start minus current, so moving up or right on screen makes y or x
                     // negative. The swipe checks depend on this sign.
                     pointerPositionChangedSinceButtonDown = pointerPositionOnTouchpadDown - pointer;

@@ -41,7 +41,7 @@ namespace ZalveTec.Utils
          
         #endregion
         #region Inspector attributes
-        [SerializeField] private ExposedReference<MaterialPropertyBlockController> materialController = null;
+        [SerializeField] private ExposedReference<MaterialPropertyBlockController> materialController;
         MaterialPropertyBlockController resolvedMaterialController = null;
         /// <summary>
         /// Must name a Color-type parameter. Any other ID leaves the command with no operation.

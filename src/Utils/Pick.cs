@@ -89,7 +89,7 @@ namespace ZalveTec.Utils
             // Takes the point under the mouse through the picking camera and ignores the anchor
             // settings. With a perspective camera, ScreenToWorldPoint uses the z of mousePosition,
             // which is 0, so the result is the camera position.
-            Vector3 mousePos = Input.mousePosition;
+            Vector3 mousePos = UnityEngine.Input.mousePosition;
             Vector3 worldPos = pick.PickingCamera.ScreenToWorldPoint(mousePos);
             Collider2D collider = ByOverlap(pick.PickingLayer, worldPos);
             return (collider != null) ? collider.gameObject : null;

@@ -26,7 +26,7 @@ namespace ZalveTec.Utils
                         return BySphere<T>(pick.PickingLayer, ray, pick.SpherecastRadius, pick.PickingLength);
                     break;
                 case PickingModeEnum.Overlap:
-                    Vector3 mousePos = Input.mousePosition;
+                    Vector3 mousePos = UnityEngine.Input.mousePosition;
                     // With a perspective camera, the same mouse-to-world caveat applies as in
                     // Pick.
                     Vector3 worldPos = pick.PickingCamera.ScreenToWorldPoint(mousePos);

@@ -32,5 +32,13 @@ namespace ZalveTec.Utils
             this.useRelativeProperty = useRelativeProperty;
             this.relativeProperty = relativeProperty;
         }
+
+        public ReorderableListAttribute(string displayedPropertyName = "", bool sortable = true, bool fixedSize = false,
+            string entryTitleMemberName = "", bool listLabel = true, bool dataCanAppend = true, string header = "",
+            bool alwaysIndex = false, string displayField = "", bool cloneExisting = true)
+            : this(displayedPropertyName.Length > 0, displayedPropertyName)
+        {
+            showLabel = listLabel;
+        }
     }
 }

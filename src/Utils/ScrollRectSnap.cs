@@ -7,7 +7,6 @@ using UnityEngine.UI;
 using ZalveTec.Actions;
 using ZalveTec.Extensions;
 using ZalveTec.InputModule;
-using ZalveTec.General.LifeCycle;
 using ZalveTec.References;
 
 namespace ZalveTec.Utils

@@ -4,7 +4,6 @@ namespace ZalveTec.Variables
 	using ZalveTec.Nodes;
 	using ZalveTec.Systems;
 	using UnityEngine;
-	using XNode;
 
 	/// <summary>
 	/// Expression node that outputs a bool variable and marks its expression dirty when that

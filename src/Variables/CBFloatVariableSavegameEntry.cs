@@ -1,7 +1,6 @@
 namespace ZalveTec.Variables
 {
 	using System;
-	using ZalveTec.SavegameSFS;
 
 	/// <summary>
 	/// Serializable holder for a float variable's saved value; the empty constructor is kept for

@@ -102,7 +102,17 @@ namespace UnityEngine
         {
             if (typeof(Transform).IsAssignableFrom(componentType) && transformValue != null)
             {
-                return null;
+                if (componentType == transformValue.GetType() || !transformValue.GetType().IsAssignableFrom(componentType))
+                {
+                    return null;
+                }
+                Transform replacement = (Transform)Activator.CreateInstance(componentType, true);
+                replacement.gameObjectValue = this;
+                replacement.TakeHierarchyFrom(transformValue);
+                components[0] = replacement;
+                transformValue.destroyed = true;
+                transformValue = replacement;
+                return replacement;
             }
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {

@@ -182,6 +182,23 @@ namespace UnityEngine
         }
         #endregion
 
+        internal void TakeHierarchyFrom(Transform old)
+        {
+            parentValue = old.parentValue;
+            if (parentValue != null)
+            {
+                parentValue.children[parentValue.children.IndexOf(old)] = this;
+            }
+            children.AddRange(old.children);
+            foreach (Transform c in children)
+            {
+                c.parentValue = this;
+            }
+            localPositionValue = old.localPositionValue;
+            localRotationValue = old.localRotationValue;
+            localScaleValue = old.localScaleValue;
+        }
+
         #region local
         public Vector3 localPosition
         {
@@ -393,6 +410,11 @@ namespace UnityEngine
         public void LookAt(Transform target)
         {
             LookAt(target.position, Vector3.up);
+        }
+
+        public void LookAt(Transform target, Vector3 worldUp)
+        {
+            LookAt(target.position, worldUp);
         }
 
         public void LookAt(Vector3 worldPosition)
