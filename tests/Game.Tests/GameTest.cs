@@ -39,5 +39,43 @@ namespace Game.Tests
         {
             return Start.Boot.Build();
         }
+
+        /// <summary>An asset of the game's own type with the serialized fields the JSON gives it, as a data file would load it.</summary>
+        protected static T Asset<T>(string json) where T : ScriptableObject
+        {
+            T asset = ScriptableObject.CreateInstance<T>();
+            JsonUtility.FromJsonOverwrite(json.Replace('\'', '"'), asset);
+            return asset;
+        }
+
+        /// <summary>A scene object with a component whose serialized fields the JSON gives, activated as a scene load does.</summary>
+        protected static T SceneObject<T>(string name, string json = "{}", GameObject parent = null) where T : Component
+        {
+            GameObject go = new GameObject(name);
+            go.SetActive(false);
+            if (parent != null)
+            {
+                go.transform.SetParent(parent.transform, false);
+            }
+            T component = go.AddComponent<T>();
+            JsonUtility.FromJsonOverwrite(json.Replace('\'', '"'), component);
+            go.SetActive(true);
+            return component;
+        }
+
+        /// <summary>A CBAction scene object running the given statements (JSON array, ' for "), with its exposed references bound.</summary>
+        protected static ZalveTec.Actions.CBAction Action(string statements, params (string name, UnityEngine.Object value)[] bindings)
+        {
+            GameObject go = new GameObject("Action");
+            go.SetActive(false);
+            ZalveTec.Actions.CBAction action = go.AddComponent<ZalveTec.Actions.CBAction>();
+            JsonUtility.FromJsonOverwrite(("{'actionStatements': {'statements': " + statements + "}}").Replace('\'', '"'), action);
+            foreach (var binding in bindings)
+            {
+                action.SetReferenceValue(binding.name, binding.value);
+            }
+            go.SetActive(true);
+            return action;
+        }
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for the engine's Resources, TextAsset and JsonUtility. An asset is a data file under
 // Resources/ next to the program: "<path>.json" holds the JSON of the object's serialized fields
 // ("$type" names the class where the requested type does not; a field that refers to another asset
-// holds {"$ref": "<path>"}; an inline object of a ScriptableObject type is created in place), and
+// holds {"$ref": "<path>"}, or {"$ref": "#<id>"} for an object of the same file given "$id"; an inline
+// object of a ScriptableObject type is created in place), and
 // any other file at that path is a TextAsset.
 using System;
 using System.Collections.Generic;
@@ -206,6 +207,18 @@ namespace UnityEngine
                 return p;
             }
 
+            protected override JsonObjectContract CreateObjectContract(Type objectType)
+            {
+                JsonObjectContract c = base.CreateObjectContract(objectType);
+                if (!objectType.IsAbstract && !objectType.IsInterface)
+                {
+                    c.DefaultCreator = () => SerializedData.create(objectType);
+                    c.DefaultCreatorNonPublic = false;
+                    c.OverrideCreator = null;
+                }
+                return c;
+            }
+
             protected override JsonContract CreateContract(Type objectType)
             {
                 if (typeof(Object).IsAssignableFrom(objectType))
@@ -235,7 +248,13 @@ namespace UnityEngine
                 JToken r;
                 if (o.TryGetValue("$ref", out r))
                 {
-                    return Resources.Load((string)r, objectType);
+                    string path = (string)r;
+                    Object local;
+                    if (path.StartsWith("#"))
+                    {
+                        return localObjects.TryGetValue(path.Substring(1), out local) ? local : null;
+                    }
+                    return Resources.Load(path, objectType);
                 }
                 if (o.TryGetValue("instanceID", out r) && o.Count == 1)
                 {
@@ -267,6 +286,9 @@ namespace UnityEngine
         }
 
         private static JsonSerializer reader, writer;
+
+        /// <summary>Objects of the file being read that carry an "$id", for {"$ref": "#id"} within that file.</summary>
+        private static readonly Dictionary<string, Object> localObjects = new Dictionary<string, Object>();
 
         internal static JsonSerializer Reader()
         {
@@ -330,12 +352,16 @@ namespace UnityEngine
             {
                 throw new InvalidOperationException("Asset " + assetName + " needs a \"$type\" for " + type.Name);
             }
-            JToken nameToken;
+            JToken nameToken, idToken;
             string name = o.TryGetValue("name", out nameToken) ? (string)nameToken : assetName;
             if (typeof(ScriptableObject).IsAssignableFrom(type))
             {
                 ScriptableObject so = ScriptableObject.Construct(type);
                 so.name = name ?? "";
+                if (o.TryGetValue("$id", out idToken))
+                {
+                    localObjects[(string)idToken] = so;
+                }
                 Populate(o, so);
                 SerializedData.FillNullFields(so);
                 ScriptableObject.Awaken(so);
@@ -347,6 +373,10 @@ namespace UnityEngine
             }
             Object plain = (Object)SerializedData.create(type);
             plain.name = name ?? "";
+            if (o.TryGetValue("$id", out idToken))
+            {
+                localObjects[(string)idToken] = plain;
+            }
             Populate(o, plain);
             return plain;
         }
@@ -357,7 +387,20 @@ namespace UnityEngine
             string json = basePath + ".json";
             if (type != typeof(TextAsset) && File.Exists(json))
             {
-                return Create(JObject.Parse(File.ReadAllText(json)), type, Path.GetFileName(path));
+                Dictionary<string, Object> outer = new Dictionary<string, Object>(localObjects);
+                localObjects.Clear();
+                try
+                {
+                    return Create(JObject.Parse(File.ReadAllText(json)), type, Path.GetFileName(path));
+                }
+                finally
+                {
+                    localObjects.Clear();
+                    foreach (KeyValuePair<string, Object> p in outer)
+                    {
+                        localObjects[p.Key] = p.Value;
+                    }
+                }
             }
             if (type == typeof(TextAsset) || type == typeof(Object))
             {
