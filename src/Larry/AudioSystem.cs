@@ -97,14 +97,12 @@ namespace ZalveTec.Larry
         
         /// <summary>
         /// Maps a 0..1 slider value to mixer decibels. Lerp keeps the log argument in 0.01..1, so 0
-        /// gives log(0.01)*20 = -40 dB, 0.5 gives about -6 dB and 1 gives 0 dB; the floor stops
+        /// gives log10(0.01)*20 = -40 dB, 0.5 gives about -6 dB and 1 gives 0 dB; the floor stops
         /// Log(0) from returning negative infinity.
         /// </summary>
         private static float getVolume(float volume)
         {
-            // Mathf.Log is the natural log, so the range is about -92 dB to 0 dB; values outside
-            // 0..1 are clamped by Lerp.
-            return Mathf.Log(Mathf.Lerp(MIN_VOLUME_DB, MAX_VOLUME_DB, volume)) * 20f;
+            return Mathf.Log10(Mathf.Lerp(MIN_VOLUME_DB, MAX_VOLUME_DB, volume)) * 20f;
         }
 
         /// <summary>

@@ -211,7 +211,7 @@ namespace ZalveTec.Larry
 			throwScrollToPreviousElementEvent();
 		}
 
-		public void Set(int targetElement, bool instant)
+		public void Set(int targetElement, bool instant = false)
 		{
 			checkLayout();
 			currentElement = Mathf.Clamp(targetElement, 0, MaxElement - 1);

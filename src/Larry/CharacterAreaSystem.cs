@@ -158,7 +158,7 @@ namespace ZalveTec.Larry
         {
             // Do all the character raycasting but don't call anything. This resolves the issue of Updates being called during raycasting leading to characters being moved within raycasting.
             cachedCharacterReferenceList.Clear();
-            cachedCharacterReferenceList.Clear();
+            cachedCharacterAreaComponentDict.Clear();
 
             foreach (CBDatabaseRef characterReference in activeCharacterReferences)
             {

@@ -197,6 +197,17 @@ namespace ZalveTec.Larry
         }
 
         /// <summary>
+        /// Shows or hides every renderer of the character.
+        /// </summary>
+        public void SetVisibility(VisibilityStateEnum visibility)
+        {
+            foreach (Renderer characterRenderer in GetComponentsInChildren<Renderer>(true))
+            {
+                characterRenderer.enabled = visibility == VisibilityStateEnum.Show;
+            }
+        }
+
+        /// <summary>
         /// Only the key is stored; walk sounds pick it up at the next footstep event, so no event
         /// is raised here.
         /// </summary>
@@ -292,6 +303,14 @@ namespace ZalveTec.Larry
         public void SetParentTransform(Transform parent)
         {
             characterTransform.SetParent(parent, true);
+        }
+
+        /// <summary>
+        /// The bounds the camera frames the character by: its animator bounds.
+        /// </summary>
+        public bool GetCameraBounds(out Bounds bounds)
+        {
+            return GetAnimatorBounds(out bounds);
         }
 
         public bool GetAnimatorBounds(out Bounds bounds)

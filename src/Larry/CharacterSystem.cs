@@ -354,7 +354,11 @@ namespace ZalveTec.Larry
 
         public void SetCharacterVisibility(CBDatabaseRef characterRef, VisibilityStateEnum visibility)
         {
-            // nothing to do here
+            CharacterComponent character = getCharacter(characterRef.KeyId);
+            if (character != null)
+            {
+                character.SetVisibility(visibility);
+            }
         }
 
         public void PlayCharacterAnimation(CBDatabaseRef characterRef, CharacterOutfitAnimationReference outfitAnimationReference)
@@ -411,7 +415,11 @@ namespace ZalveTec.Larry
 
         public void ClearCharacterEmotion(CBDatabaseRef characterRef)
         {
-            // nothing to do here
+            CharacterComponent character = getCharacter(characterRef.KeyId);
+            if (character != null)
+            {
+                character.SetEmotion(CharacterEmotionReference.emptyRef);
+            }
         }
 
         /// <summary>

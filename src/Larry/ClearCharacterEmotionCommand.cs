@@ -36,8 +36,6 @@ namespace ZalveTec.Larry
                 RegisterSystem(SystemManager.GetSystem<CharacterSystem>());
             }
 
-            // ClearCharacterEmotion currently does nothing in CharacterSystem, so this command has
-            // no effect on the character.
             characterSystem.ClearCharacterEmotion(character);
         }
 

@@ -591,11 +591,14 @@ namespace ZalveTec.Larry
                     }
                     else
                     {
-                        currentCharacter.Stop();
-                        // The character already stands on the walk-to point, so it is placed on
-                        // the waypoint directly and the action runs in this same call instead of
-                        // waiting for an arrival event.
-                        currentCharacter.SetToWaypoint(hotspot.WalkToPoint);
+                        // The character already stands on the walk-to point (or there is none), so
+                        // it is placed on the waypoint directly and the action runs in this same
+                        // call instead of waiting for an arrival event.
+                        if (currentCharacter != null)
+                        {
+                            currentCharacter.Stop();
+                            currentCharacter.SetToWaypoint(hotspot.WalkToPoint);
+                        }
 
                         inputAction = new InputAction(hotspot, actionRef.LinkedAction);
                         executeCurrentAction();

@@ -15,7 +15,7 @@ namespace ZalveTec.Larry
     /// Panel that lists the current inventory's items as buttons, keyed by item KeyId, and mirrors
     /// selection, equipped state and item notifications onto them.
     /// </summary>
-    public class InventoryView : AInterfaceView, CBComponent<PiPhoneSystem>, CBComponent<InventorySystem>, CBComponent<NotificationsSystem>, CBComponent<InputModule.InputSystem>, IInventoryEventHandler, InputModule.ICBAreaEventHandler
+    public class InventoryView : AInterfaceView, CBComponent<PiPhoneSystem>, CBComponent<InventorySystem>, CBComponent<NotificationsSystem>, CBComponent<InputSystem>, IInventoryEventHandler, InputModule.ICBAreaEventHandler
     {
         public delegate void EmptyDelegate();
 
@@ -88,7 +88,7 @@ namespace ZalveTec.Larry
         private static PiPhoneSystem piPhoneSystem;
         private static InventorySystem inventorySystem;
         private static NotificationsSystem notificationsSystem;
-        private static InputModule.InputSystem inputSystem;
+        private static InputSystem inputSystem;
 
         /**///Register system
 
@@ -104,7 +104,7 @@ namespace ZalveTec.Larry
         {
             notificationsSystem = System;
         }
-        public void RegisterSystem(InputModule.InputSystem System)
+        public void RegisterSystem(InputSystem System)
         {
             inputSystem = System;
         }
@@ -130,7 +130,7 @@ namespace ZalveTec.Larry
 
             if (inputSystem == null)
             {
-                RegisterSystem(SystemManager.GetSystem<InputModule.InputSystem>());
+                RegisterSystem(SystemManager.GetSystem<InputSystem>());
             }
 
             if (itemDB == null)
@@ -224,14 +224,14 @@ namespace ZalveTec.Larry
         {
             // With a pointer the panel stays usable without focus; with a pad it is usable only
             // while focused, and disabled input overrides both.
-            appGroup.interactable = (InputModule.InputSystem.IsPointerActive || inputFocus) && !inputDisabled;
+            appGroup.interactable = (InputSystem.IsPointerActive || inputFocus) && !inputDisabled;
         }
 
         protected override void updateSelectedGameObject()
         {
             // Only gamepad-style navigation with focus needs a selected object; pointer users pick
             // by hovering.
-            if (!InputModule.InputSystem.IsPointerActive && inputFocus)
+            if (!InputSystem.IsPointerActive && inputFocus)
             {
                 InventoryItemButton selectButton = null;
 
@@ -369,29 +369,24 @@ namespace ZalveTec.Larry
   
             if (inventoryRef != null)
             {
-                // A switch to a different inventory only clears the buttons; they are rebuilt only
-                // when no inventory was held yet or the same one is reported again.
-                if (this.inventoryRef == null || this.inventoryRef.KeyId == inventoryRef.KeyId)
+                this.inventoryRef = new CBDatabaseRef(inventoryRef.KeyId);
+
+                List<CBDatabaseRef> itemList = inventorySystem.GetAllItems(this.inventoryRef);
+
+                foreach (CBDatabaseRef itemRef in itemList)
                 {
-                    this.inventoryRef = new CBDatabaseRef(inventoryRef.KeyId);
+                    createItemButton(itemRef);
+                }
 
-                    List<CBDatabaseRef> itemList = inventorySystem.GetAllItems(this.inventoryRef);
+                List<InventoryItemNotificationData> itemNotificationDatas = notificationsSystem.GetNotifications<InventoryItemNotificationData>(
 
-                    foreach (CBDatabaseRef itemRef in itemList)
-                    {
-                        createItemButton(itemRef);
-                    }
+                    d => d.Inventory.KeyId == this.inventoryRef.KeyId
+                );
 
-                    List<InventoryItemNotificationData> itemNotificationDatas = notificationsSystem.GetNotifications<InventoryItemNotificationData>(
-
-                        d => d.Inventory.KeyId == this.inventoryRef.KeyId
-                    );
-
-                    // Replays stored notifications so new buttons show their marker.
-                    foreach (InventoryItemNotificationData itemNotificationData in itemNotificationDatas)
-                    {
-                        onNotificationPushEvent(itemNotificationData);
-                    }
+                // Replays stored notifications so new buttons show their marker.
+                foreach (InventoryItemNotificationData itemNotificationData in itemNotificationDatas)
+                {
+                    onNotificationPushEvent(itemNotificationData);
                 }
             }
         }
@@ -405,7 +400,7 @@ namespace ZalveTec.Larry
 
                 // With nothing selected under pad control, the new button gets focus so navigation
                 // has a target.
-                if (EventSystem.current.currentSelectedGameObject == null && itemButton != null && !InputModule.InputSystem.IsPointerActive && inputFocus)
+                if (EventSystem.current.currentSelectedGameObject == null && itemButton != null && !InputSystem.IsPointerActive && inputFocus)
                 {
                     EventSystem.current.SetSelectedGameObject(itemButton.gameObject);
                 }
@@ -421,7 +416,7 @@ namespace ZalveTec.Larry
                 // When the removed button had focus, focus moves to the first remaining button.
                 // The lookup can still return the destroyed one, since Destroy takes effect at the
                 // end of the frame.
-                if (EventSystem.current.currentSelectedGameObject == itemButton.gameObject)
+                if (itemButton != null && EventSystem.current.currentSelectedGameObject == itemButton.gameObject)
                 {
                     itemButton = itemButtonParent.GetComponentInChildren<InventoryItemButton>();
 

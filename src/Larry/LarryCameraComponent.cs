@@ -109,6 +109,26 @@ namespace ZalveTec.Larry
             cameraTransforms.localPosition = bounds.center;
         }
         /// <summary>
+        /// The rectangle that the first main camera shows now, around the camera rig's local
+        /// position: the inverse of SetCameraBounds. False with empty bounds if there is no camera.
+        /// </summary>
+        public bool GetCameraBounds(out Bounds bounds)
+        {
+            if (cachedCameraCollection.MainCameras.Count > 0)
+            {
+                Camera camera = cachedCameraCollection.MainCameras[0].Camera;
+                if (camera != null)
+                {
+                    bounds = new Bounds(cameraTransforms.localPosition, camera.GetOrthographicSize());
+                    return true;
+                }
+            }
+
+            bounds = emptyBounds;
+            return false;
+        }
+
+        /// <summary>
         /// Converts a viewport rectangle centered on 0.5 into world bounds using the first main
         /// camera. For example, offset (0,0) with size (0.25,0.25) spans viewport 0.25 to 0.75.
         /// Returns false with empty bounds if there is no camera.

@@ -24,6 +24,8 @@ namespace ZalveTec.Larry
 		[Header("Savegame Entries")]
 		[SerializeField] private PiSystemSavegameEntry systemData;
 
+		private VisibilityStateEnum piVisibilityState = VisibilityStateEnum.Hide;
+
 		/// <summary>
 		/// Save and load listeners are attached only while this component is enabled.
 		/// </summary>
@@ -58,16 +60,17 @@ namespace ZalveTec.Larry
 		}
 
 		/// <summary>
-		/// Visibility is only broadcast here. Nothing in this method stores it.
+		/// Stores the state before raising the event, so listeners that read it see the new value.
 		/// </summary>
 		public void SetPiVisibilityState(VisibilityStateEnum state)
 		{
+			piVisibilityState = state;
 			throwPiVisibilityStateChangedEvent(state);
 		}
 
 		public VisibilityStateEnum GetPiVisibilityState()
 		{
-			return VisibilityStateEnum.Hide;
+			return piVisibilityState;
 		}
 
 		/// <summary>

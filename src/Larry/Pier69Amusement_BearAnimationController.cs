@@ -33,6 +33,11 @@ namespace ZalveTec.Larry
 				RegisterSystem(SystemManager.GetSystem<ActionSystem>());
 			}
 
+			if(variableSystem == null) 
+			{
+				RegisterSystem(SystemManager.GetSystem<VariableSystem>());
+			}
+
 			// Talking loops only while both variables are zero; any other value goes straight to
 			// the single-play state.
 			if(variableSystem.Evaluate(weddingDoneVariableData) == 0 && variableSystem.Evaluate(musicNeededVariableData) == 0) 

@@ -205,7 +205,7 @@ namespace ZalveTec.Larry
         /// The current screen is saved before the busy check, so a call made during a load still
         /// changes the saved screen even though no second load starts.
         /// </summary>
-        public void LoadScreen(CBDatabaseRef targetScreenRef, string enterActionId)
+        public void LoadScreen(CBDatabaseRef targetScreenRef, string enterActionId = null)
         {
             systemData.SetCurrentScreen(targetScreenRef.KeyId);
             var sceneName = screenData.GetSceneName(targetScreenRef.KeyId);

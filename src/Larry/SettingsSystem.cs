@@ -44,8 +44,16 @@ namespace ZalveTec.Larry
             Screen.SetResolution(width, height, fullScreen);
         }
 
+        /// <summary>
+        /// The brightness that ApplyBrightness set, read back from the profile in its -1..1 scale.
+        /// </summary>
         public float GetBrightness()
         {
+            ColorGrading tColorGrading;
+            if (postProfile.TryGetSettings(out tColorGrading))
+            {
+                return Mathf.Lerp(-1, 1, Mathf.InverseLerp(minBrightness, maxBrightness, tColorGrading.brightness.value));
+            }
             return 1f;
         }
 

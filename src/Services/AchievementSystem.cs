@@ -149,7 +149,7 @@ namespace ZalveTec.Services
 			{
 				AchievementBackendState state;
 				// Uses this.backendHandler, the field, not the parameter.
-				if (this.backendHandler.GetAchievementStateByKey(entr.EntryKey.KeyName, out state))
+				if (this.backendHandler.GetAchievementStateByKey(entr.EntryKey.KeyID, out state))
 				{
 					AchievementCondition condition = entr.GetCondition();
 					switch (condition.AchievementType)

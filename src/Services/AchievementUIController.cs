@@ -74,6 +74,9 @@ namespace ZalveTec.Services
                     e.UI.Desc.Key = entry.GetUnlockedDescription();
                     e.UI.Icon.sprite = entry.GetUnlockedIcon();
                 }
+
+                e.UI.Title.UpdateText();
+                e.UI.Desc.UpdateText();
             }
         }
     }

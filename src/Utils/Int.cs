@@ -7,7 +7,7 @@ namespace ZalveTec.Utils
         /// <summary>
         /// Operators not handled here return false.
         /// </summary>
-        public static bool Compare(int a, int b, ComparisonOperatorsEnum op)
+        public static bool Compare(this int a, int b, ComparisonOperatorsEnum op)
         {
             bool returnVal = false;
 

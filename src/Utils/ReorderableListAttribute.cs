@@ -23,7 +23,10 @@ namespace ZalveTec.Utils
         }
 
         public ReorderableListAttribute(bool useLabelProperty = false, string labelProperty = "",
-            bool useRelativeProperty = false, string relativeProperty = "")
+            bool useRelativeProperty = false, string relativeProperty = "",
+            string displayedPropertyName = "", bool sortable = true, bool fixedSize = false, string entryTitleMemberName = "",
+            bool listLabel = true, bool dataCanAppend = true, string header = "", bool alwaysIndex = false,
+            string displayField = "", bool cloneExisting = true)
         {
             showLabel = true;
 
@@ -31,14 +34,6 @@ namespace ZalveTec.Utils
             this.labelProperty = labelProperty;
             this.useRelativeProperty = useRelativeProperty;
             this.relativeProperty = relativeProperty;
-        }
-
-        public ReorderableListAttribute(string displayedPropertyName = "", bool sortable = true, bool fixedSize = false,
-            string entryTitleMemberName = "", bool listLabel = true, bool dataCanAppend = true, string header = "",
-            bool alwaysIndex = false, string displayField = "", bool cloneExisting = true)
-            : this(displayedPropertyName.Length > 0, displayedPropertyName)
-        {
-            showLabel = listLabel;
         }
     }
 }

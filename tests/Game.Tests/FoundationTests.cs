@@ -9,6 +9,7 @@ using ZalveTec.Platforms;
 using ZalveTec.StyleDef;
 using ZalveTec.Systems;
 using ZalveTec.Utils;
+using ZalveTec.Actions;
 
 namespace Game.Tests
 {
@@ -126,6 +127,77 @@ namespace Game.Tests
             Assert.Equal("0.9.3 build 1207", CBBuildVersion.GetAsset().GetVersionAndID());
             Assert.Equal("0.9.3", GUI.lastLabel);
             Assert.NotNull(label);
+
+            ZalveTec.FileIO.ResourcesFile file = JsonUtility.FromJson<ZalveTec.FileIO.ResourcesFile>("{\"fileName\":\"Version\"}");
+            Assert.Equal("1207", file.Load<CBBuildVersion>().GetID());
+        }
+    }
+
+    public class TweenTests : GameTest
+    {
+        [Fact]
+        public void EasingCurvesMapTheirEndsAndShape()
+        {
+            Assert.Equal(0.25f, Easing.EvalEasing(Easing.Type.EaseInQuad, 0.5f), 3);
+            Assert.Equal(0.75f, Easing.EvalEasing(Easing.Type.EaseOutQuad, 0.5f), 3);
+            Assert.Equal(0.5f, Easing.EvalEasing(Easing.Type.EaseInOutQuad, 0.5f), 3);
+            Assert.Equal(0.875f, Easing.EvalEasing(Easing.Type.EaseOutCubic, 0.5f), 3);
+            Assert.Equal(0.0625f, Easing.EvalEasing(Easing.Type.EaseInQuart, 0.5f), 3);
+            Assert.Equal(15f, Easing.EvalEasing(Easing.Type.Linear, 10f, 20f, 0.5f), 3);
+            foreach (Easing.Type type in System.Enum.GetValues(typeof(Easing.Type)))
+            {
+                Assert.Equal(0f, Easing.GetFunction(type)(0f, 1f, 0f), 3);
+                Assert.Equal(1f, Easing.GetFunction(type)(0f, 1f, 1f), 3);
+            }
+        }
+
+        [Fact]
+        public void ScaleTweenFollowsTheLoopsTimeToItsTarget()
+        {
+            MonoBehaviour runner = new GameObject("Runner").AddComponent<ZalveTec.Utils.CBGameObjectNote>();
+            Transform target = new GameObject("Target").transform;
+            target.localScale = Vector3.one;
+
+            runner.StartCoroutine(TweenOperations.scale(target, Vector3.one, Vector3.one * 3f, 1f, Easing.Type.Linear));
+            Engine.RunFor(0.5f);
+            Assert.InRange(target.localScale.x, 1.9f, 2.1f);
+
+            Engine.RunFor(0.6f);
+            Assert.Equal(3f, target.localScale.x, 3);
+        }
+    }
+
+    public class PlatformAndPaletteTests : GameTest
+    {
+        [Fact]
+        public void SetPlatformCommandChangesThePlatformThatTheConditionReads()
+        {
+            BootSystems();
+            PlatformIDCondition isSteam = Asset<PlatformIDCondition>("{'platformRef':{'KeyId':'platform-steam'}}");
+            Assert.False(isSteam.GetValue());
+
+            ZalveTec.Actions.CBAction action = Action("[{'$type':'ZalveTec.Platforms.SetPlatformCommand','platformRef':{'KeyId':'platform-steam'}}]");
+            SystemManager.GetSystem<ActionSystem>().StartAction(action);
+            Engine.RunFrames(2);
+
+            Assert.Equal("platform-steam", SystemManager.GetSystem<PlatformSystem>().GetPlatformID());
+            Assert.True(isSteam.GetValue());
+        }
+
+        [Fact]
+        public void TintersColourTheirRendererFromThePalette()
+        {
+            BootSystems();
+            SpriteRenderer sprite = SceneObject<SpriteTinter>("Sprite", "{'Tint':{'KeyId':'color-highlight'}}").GetComponent<SpriteRenderer>();
+            GameObject lamp = new GameObject("Lamp");
+            lamp.SetActive(false);
+            Light light = lamp.AddComponent<Light>();
+            JsonUtility.FromJsonOverwrite("{\"tint\":{\"KeyId\":\"color-black\"}}", lamp.AddComponent<LightTinter>());
+            lamp.SetActive(true);
+            Engine.RunFrame();
+
+            Assert.Equal(new Color(1f, 0.8f, 0.2f, 1f), sprite.color);
+            Assert.Equal(Color.black, light.color);
         }
     }
 }

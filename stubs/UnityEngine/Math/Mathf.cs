@@ -52,6 +52,11 @@ namespace UnityEngine
             return (float)Math.Log(f);
         }
 
+        public static float Log10(float f)
+        {
+            return (float)Math.Log10(f);
+        }
+
         public static float Log(float f, float p)
         {
             return (float)Math.Log(f, p);
