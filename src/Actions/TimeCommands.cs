@@ -73,6 +73,11 @@ namespace ZalveTec.Actions
         {
         }
 
+        public override bool Wait()
+        {
+            return true;
+        }
+
         public override void StartExecution()
         {
             // The float overload of Random.Range includes both ends; with min above max the result

@@ -49,7 +49,7 @@ namespace ZalveTec.Audio
         public override void SkipExecution()
         {
             resolvedAudioSource.Stop();
-            lerpDuration = 0.0f;
+            timer = lerpDuration;
         }
 
         public override void UpdateCommand()

@@ -114,9 +114,11 @@ namespace ZalveTec.Fade {
         private IEnumerator fadeOperation(float duration, float start, float target, Color color) {
 
             this.isFading = true;
-            // Setting the colour also sets progress to that colour's alpha before the start point
-            // is read below.
+            // Setting the colour also sets progress to that colour's alpha on a component that
+            // keeps progress in the alpha, so the progress is put back before it is read below.
+            float progress = this.activeComponent.FadeProgress;
             this.activeComponent.FadeColor = color;
+            this.activeComponent.FadeProgress = progress;
 
             if (duration > 0) {
                 // Starts from the current progress, not from zero: with progress 0.5 on a 2 second

@@ -20,6 +20,7 @@ namespace ZalveTec.GFX
 
         public bool wait;
         bool isDone;
+        IEnumerator operation;
         
 
         public LerpScaleCommand() { }
@@ -36,26 +37,41 @@ namespace ZalveTec.GFX
         public override bool IsDone()
         {
             bool ret = true;
-            // The command counts as done at once if no transform is set or if it does not wait.
-            return transformRef == null || wait == false || isDone == ret;
+            // The command counts as done at once if no transform is set; without wait it runs on
+            // beside the following statements.
+            return transformRef == null || isDone == ret;
         }
 
         public override void StartExecution()
         {
             isDone = false;
+            operation = null;
             if (transformRef != null)
             {
                 // A duration of 0 or less snaps the scale straight to the target.
                 if (duration <= 0)
                 {
                     transformRef.localScale = targetScale;
+                    isDone = true;
+                }
+                else
+                {
+                    operation = lerp();
                 }
             }
         }
 
+        public override void UpdateCommand()
+        {
+            // One step of the lerp a frame.
+            if (operation != null)
+            {
+                operation.MoveNext();
+            }
+        }
+
         /// <summary>
-        /// LerpUnclamped lets easings overshoot the target scale. Nothing shown here starts this
-        /// coroutine.
+        /// LerpUnclamped lets easings overshoot the target scale. UpdateCommand steps it.
         /// </summary>
         IEnumerator lerp()
         {

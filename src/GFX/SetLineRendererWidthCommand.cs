@@ -17,6 +17,7 @@ namespace ZalveTec.GFX
 		[SerializeField] private Easing.Type easingType;
 		[SerializeField] private bool wait;
 		bool isDone;
+		System.Collections.IEnumerator operation;
 		
 		#region Public methods
 		public override void ResolveReferences(IExposedPropertyTable resolver) 
@@ -25,7 +26,7 @@ namespace ZalveTec.GFX
 		}
 
 		/// <summary>
-		/// When false, the sequence does not block on this command and IsDone reports true at once.
+		/// When false, the sequence does not block on this command, which eases on beside it.
 		/// </summary>
 		public override bool Wait()
 		{
@@ -34,9 +35,8 @@ namespace ZalveTec.GFX
 		
 		public override bool IsDone()
 		{
-			// Finished when there is no renderer, when not waiting, or once the width has reached
-			// its target.
-			return lineRenderer == null || !wait || isDone == true;
+			// Finished when there is no renderer or once the width has reached its target.
+			return lineRenderer == null || isDone == true;
 		}
 		
 		public override void StartExecution()
@@ -44,18 +44,28 @@ namespace ZalveTec.GFX
 			// Reset on each start so that a reused command does not report done from an earlier
 			// run.
 			isDone=false;
+			operation = null;
 			if(lineRenderer != null)
 			{
 				if(duration > 0)
 				{
-					
-
+					operation = lerp();
 				}
 				else
 				{
 					// With a zero or negative duration the width jumps to the target.
 					lineRenderer.widthMultiplier = targetWidth;
+					isDone = true;
 				} 
+			}
+		}
+
+		public override void UpdateCommand()
+		{
+			// One step of the lerp a frame.
+			if(operation != null)
+			{
+				operation.MoveNext();
 			}
 		}
 		#endregion

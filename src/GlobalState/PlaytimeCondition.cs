@@ -12,6 +12,7 @@ namespace ZalveTec.GlobalState {
         [SerializeField]
         private ComparisonOperatorsEnum comparisonOperator;
 
+        [SerializeField]
         [CBActionParameterType(typeof(CBFloatActionParameter))]
         private CBActionParameter compareTo;
 

@@ -15,7 +15,7 @@ namespace ZalveTec.InputModule
 		{
 			get
 			{
-                PointerEventData pointerEvent = GetLastPointerEventData( 0 );
+                PointerEventData pointerEvent = GetLastPointerEventData( kMouseLeftId );
                 return pointerEvent == null ? null : pointerEvent.pointerCurrentRaycast.gameObject;
             }
 		}

@@ -49,11 +49,10 @@ namespace ZalveTec.Utils
         public override void FinishExecution()
         {
             currentDuration = duration;
-            if (resolvedGroup != null && duration > 0)
+            if (resolvedGroup != null)
             {
-                // Snaps alpha straight to the target; with duration zero the alpha is left
-                // untouched.
-                resolvedGroup.alpha = Mathf.Lerp(getStartAlpha(), getTargetAlpha(), (currentDuration) / duration);
+                // Snaps alpha straight to the target, also with duration zero.
+                resolvedGroup.alpha = getTargetAlpha();
             }
         }
 

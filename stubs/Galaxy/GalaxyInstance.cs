@@ -35,6 +35,15 @@ namespace Galaxy.Api
             initialized = true;
         }
 
+        /// <summary>Stand-in only, for tests: no session, user or stats, as a new run of the program.</summary>
+        public static void Reset()
+        {
+            pending.Clear();
+            user = null;
+            stats = null;
+            initialized = false;
+        }
+
         /// <summary>Ends the session: the user is signed out and unanswered calls are dropped; the stats stay.</summary>
         public static void Shutdown(bool unloadModule)
         {

@@ -25,6 +25,11 @@ namespace Steamworks
             return callback;
         }
 
+        internal static void Clear()
+        {
+            registered.Clear();
+        }
+
         /// <summary>Hands the result to every created callback of this type at the start of the next frame.</summary>
         internal static void Post(T param)
         {

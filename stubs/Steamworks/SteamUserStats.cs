@@ -10,6 +10,15 @@ namespace Steamworks
         private static readonly Dictionary<string, int> stats = new Dictionary<string, int>();
         private static readonly Dictionary<string, bool> achievements = new Dictionary<string, bool>();
 
+        /// <summary>Stand-in only, for tests: forgets the stats, achievements and created callbacks, as a new run of the program.</summary>
+        public static void Reset()
+        {
+            stats.Clear();
+            achievements.Clear();
+            Callback<UserStatsReceived_t>.Clear();
+            Callback<UserStatsStored_t>.Clear();
+        }
+
         public static bool RequestCurrentStats()
         {
             Callback<UserStatsReceived_t>.Post(new UserStatsReceived_t { m_eResult = EResult.k_EResultOK });

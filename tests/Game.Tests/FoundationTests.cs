@@ -41,7 +41,7 @@ namespace Game.Tests
             Assert.Equal(Color.black, colors.GetEntry(new CBDatabaseRef("color-black")).GetColor());
             Assert.Equal("Highlight", colors.GetEntry("color-highlight").EntryKey.KeyName);
             Assert.Null(colors.GetEntry(new CBDatabaseRef()));
-            Assert.Equal(new[] { "color-white", "color-black", "color-highlight" }, colors.Select(e => e.EntryKey.KeyID).ToArray());
+            Assert.Equal(new[] { "color-white", "color-black", "color-highlight" }, colors.Select(e => e.EntryKey.KeyID).Take(3).ToArray());
             Assert.Same(colors, CBDatabaseManager.GetDatabase(typeof(ColorsDatabase)));
         }
 

@@ -212,7 +212,13 @@ namespace UnityEngine
                 JsonObjectContract c = base.CreateObjectContract(objectType);
                 if (!objectType.IsAbstract && !objectType.IsInterface)
                 {
-                    c.DefaultCreator = () => SerializedData.create(objectType);
+                    // As the engine's serializer, a nested object read from JSON gets an instance for each null [Serializable] field.
+                    c.DefaultCreator = () =>
+                    {
+                        object created = SerializedData.create(objectType);
+                        SerializedData.FillNullFields(created);
+                        return created;
+                    };
                     c.DefaultCreatorNonPublic = false;
                     c.OverrideCreator = null;
                 }
@@ -226,6 +232,12 @@ namespace UnityEngine
                     JsonObjectContract o = CreateObjectContract(objectType);
                     o.Converter = objectConverter;
                     return o;
+                }
+                // The engine writes a [Serializable] class of the game's own as its fields, even when it is a collection.
+                if (objectType.IsClass && !objectType.IsArray && typeof(System.Collections.IEnumerable).IsAssignableFrom(objectType)
+                    && objectType.IsDefined(typeof(SerializableAttribute), false) && !(objectType.Namespace ?? "").StartsWith("System"))
+                {
+                    return CreateObjectContract(objectType);
                 }
                 return base.CreateContract(objectType);
             }

@@ -177,6 +177,9 @@ namespace UnityEngine
                 {
                     Messages.Send(c, "OnDestroy");
                 }
+            }
+            foreach (Component c in go.components.ToArray())
+            {
                 forget(c);
             }
             go.destroyed = true;
@@ -422,6 +425,12 @@ namespace UnityEngine
         {
             Application.SetDataPath(path);
             PlayerPrefs.Reload();
+        }
+
+        /// <summary>Names a user layer (8..31), as the project's tag manager settings do for the player.</summary>
+        public static void SetLayerName(int layer, string layerName)
+        {
+            LayerMask.RegisterLayer(layer, layerName);
         }
 
         /// <summary>Destroys every object and clears the clock, input, prefs cache, scenes and resource cache: a fresh player.</summary>

@@ -51,6 +51,7 @@ namespace UnityEngine
 
         public static void Label(Rect position, string text) { lastLabel = text; }
         public static void Label(Rect position, GUIContent content) { lastLabel = content == null ? null : content.text; }
+        public static void DrawTexture(Rect position, Texture image) { }
     }
 
     public static class GUILayout
@@ -60,6 +61,7 @@ namespace UnityEngine
         public static bool Button(string text, params GUILayoutOption[] options) { return false; }
         public static bool Button(GUIContent content, params GUILayoutOption[] options) { return false; }
         public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }
+        public static bool Toggle(bool value, GUIContent content, params GUILayoutOption[] options) { return value; }
         public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options) { return selected; }
         public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) { return value; }
         public static string TextArea(string text, params GUILayoutOption[] options) { return text; }
@@ -71,6 +73,7 @@ namespace UnityEngine
         public static void EndScrollView() { }
         public static void FlexibleSpace() { }
         public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options) { func(id); return screenRect; }
+        public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, GUIContent content, params GUILayoutOption[] options) { func(id); return screenRect; }
         public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
         public static GUILayoutOption MinWidth(float minWidth) { return new GUILayoutOption(); }
         public static GUILayoutOption MinHeight(float minHeight) { return new GUILayoutOption(); }

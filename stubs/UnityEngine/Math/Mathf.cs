@@ -52,6 +52,16 @@ namespace UnityEngine
             return (float)Math.Log(f);
         }
 
+        public static float Min(params float[] values)
+        {
+            float min = values.Length > 0 ? values[0] : 0f;
+            foreach (float v in values)
+            {
+                min = v < min ? v : min;
+            }
+            return min;
+        }
+
         public static float Log10(float f)
         {
             return (float)Math.Log10(f);
