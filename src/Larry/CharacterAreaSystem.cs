@@ -113,6 +113,10 @@ namespace ZalveTec.Larry
                                 oldActionArea.Exit(characterReference);
                             }
                         }
+
+                        // Emptied so that a character that left every collider enters again
+                        // next time; characters still on colliders are refilled below.
+                        oldCharacterActionAreas.Clear();
                     }
                 }
 
@@ -132,9 +136,6 @@ namespace ZalveTec.Larry
                         activeActionAreaDict.Add(characterReference.KeyId, activeCharacterActionAreas);
                     }
 
-                    // Characters that left every collider keep their old list in
-                    // activeActionAreaDict, but they are dropped from activeCharacters, so that
-                    // list is never read again.
                     activeCharacterActionAreas.Clear();
 
                     List<ACharacterAreaComponent> reachedCharacterActionAreas;

@@ -8,6 +8,7 @@ namespace ZalveTec.Larry
 	/// <summary>
 	/// Used for item-added notifications. Removal finds them again by comparing both KeyIds.
 	/// </summary>
+	[System.Serializable]
 	public class InventoryItemNotificationData : BaseNotificationData
 	{
 		[SerializeField]

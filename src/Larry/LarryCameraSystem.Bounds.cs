@@ -19,7 +19,7 @@ namespace ZalveTec.Larry
             bool found = false;
             Bounds characterBounds;
 
-            if (activeFocusTarget.FocusMainCharacter && characterSystem.GetCharacterBounds(characterSystem.GetMainCharacter(), out characterBounds)) {
+            if (activeFocusTarget.FocusMainCharacter && characterSystem.IsMainCharacterActive() && characterSystem.GetCharacterBounds(characterSystem.GetMainCharacter(), out characterBounds)) {
                 focus = characterBounds;
                 found = true;
             }

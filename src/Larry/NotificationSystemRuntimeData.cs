@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine;
 using ZalveTec.Databases;
 using ZalveTec.Savegame;
 
@@ -11,6 +12,7 @@ namespace ZalveTec.Larry
 	public class NotificationSystemRuntimeData 
 	{
 		// Savegame data
+		[SerializeReference]
 		public List<BaseNotificationData> Notifications;
 
 		/// <summary>

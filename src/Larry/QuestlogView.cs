@@ -108,6 +108,15 @@ namespace ZalveTec.Larry
 		{
 			SetInputFocus(false);
 
+			// One button per quest giver, which pages to the quests of that giver.
+			foreach (QuestGiverData questgiver in questSystem.GetQuestGivers())
+			{
+				CBDatabaseRef questgiverReference = questgiver.giverReference;
+				QuestlogQuestGiverButton questgiverButton = Instantiate(questgiverButtonTemplate, questgiverContentTransform);
+				questgiverButton.SetImage(questgiver.giverSprite);
+				questgiverButton.Button.onClick.AddListener(() => onQuestGiverButtonSubmitted(questgiverReference));
+			}
+
 			contentScrollRect.Set(
 				(int)QuestlogViewScreenEnum.QuestlogQuestGiversScreen, 
 				true);

@@ -69,9 +69,8 @@ namespace ZalveTec.Larry
                 // Settings Setup
                 GUILayout.BeginHorizontal();
                 GUILayout.Label(new GUIContent("Brightness"), GUILayout.Width(150));
-                // The slider starts from GetBrightness, which always returns 1, and the result is
-                // applied on every GUI pass, so showing the overlay pushes full brightness each
-                // frame.
+                // The slider starts from the applied brightness, and the result is applied again on
+                // every GUI pass.
                 var brightness = GUILayout.HorizontalSlider(settingsSystem.GetBrightness(), -1f, 1f);
                 settingsSystem.ApplyBrightness(brightness);
                 GUILayout.EndHorizontal();

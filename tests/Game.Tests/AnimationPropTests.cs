@@ -107,8 +107,6 @@ namespace Game.Tests
             throw new ArgumentException(field);
         }
 
-        protected static string F(float value) => value.ToString(CultureInfo.InvariantCulture);
-
         /// <summary>An InvokeMethodCommand calling the exposed method of the action's "prop".</summary>
         protected static string Invoke(string method) => "{'$type':'ZalveTec.Actions.InvokeMethodCommand','method':{'linkedBehaviour':{'exposedName':'prop'},'methodName':'" + method + "'}}";
 
@@ -116,7 +114,7 @@ namespace Game.Tests
         protected static string Coroutine(string method, string onSkip = null) => "{'$type':'ZalveTec.Actions.StartCoroutineCommand','wait':true,'method':{'linkedBehaviour':{'exposedName':'prop'},'methodName':'" + method + "'}" +
             (onSkip == null ? "" : ",'onSkip':{'linkedBehaviour':{'exposedName':'prop'},'methodName':'" + onSkip + "'}") + "}";
 
-        protected static string Wait(float seconds) => "{'$type':'ZalveTec.Actions.CBWaitCommand','waitParameter':{'$type':'ZalveTec.Actions.CBConstantFloatParameter','constValue':" + F(seconds) + "}}";
+        protected static string Wait(float seconds) => "{'$type':'ZalveTec.Actions.CBWaitCommand','waitParameter':{'$type':'ZalveTec.Actions.CBConstantFloatParameter','constValue':" + seconds.ToString(CultureInfo.InvariantCulture) + "}}";
 
         /// <summary>The statements as a skippable cutscene.</summary>
         protected static string Cutscene(params string[] statements) => "[{'$type':'ZalveTec.Actions.CBStartCutsceneStatement','isSkippable':true}," + string.Join(",", statements) + ",{'$type':'ZalveTec.Actions.CBEndCutsceneStatement'}]";
@@ -213,6 +211,7 @@ namespace Game.Tests
             Assert.False(mirrored.IsAnimationRunning(anim("walk-left")));
         }
     }
+
     /// <summary>Scene props on a booted player, each driven as its scene's actions drive it.</summary>
     public class AnimationPropSceneTests : AnimationPropTest
     {
@@ -724,21 +723,18 @@ namespace Game.Tests
         public void GeckoComesInIdlesAsOftenAsItsExpressionSaysAndGoesOutThroughItsActions()
         {
             SkeletonAnimation gecko = Skeleton("Gecko", "", "in:0.5", "on-screen:1", "idle:0.5", "out:0.5");
-            List<string> started = new List<string>();
-            gecko.AnimationState.Start += entry => started.Add(entry.Animation.Name);
-            GameObject go = new GameObject("Gecko controller");
-            go.SetActive(false);
-            GeckoAnimationControllerAnimaions animations = go.AddComponent<GeckoAnimationControllerAnimaions>();
-            JsonUtility.FromJsonOverwrite("{'GeckoInAnimation':'in','GeckoOnScreenStateAnimation':'on-screen','GeckoIdleAnimation':'idle','GeckoOutAnimation':'out'}".Replace('\'', '"'), animations);
-            animations.GeckoAnimationSkeleton = gecko;
-            GeckoAnimationController controller = go.AddComponent<GeckoAnimationController>();
-            JsonUtility.FromJsonOverwrite(("{'numTimesIdleExpression':" + IntExpression("idles", 2) + "}").Replace('\'', '"'), controller);
-            Set(controller, "animations", animations);
-            Set(controller, "OffScreenAction", PropAction(controller, Wait(0.2f), Invoke("changeState")));
-            Set(controller, "InAction", PropAction(controller, Coroutine("playInAnimation"), Invoke("setOnScreenState")));
-            Set(controller, "OnScreenAction", PropAction(controller, Coroutine("playIdleAnimation"), Invoke("changeState")));
-            Set(controller, "OutAction", PropAction(controller, Coroutine("playOutAnimation"), Invoke("setOffScreenState")));
-            go.SetActive(true);
+            List<string> started = Started(gecko);
+            Placed<GeckoAnimationController>("Gecko controller", "{'numTimesIdleExpression':" + IntExpression("idles", 2) + "}", c =>
+            {
+                GeckoAnimationControllerAnimaions animations = c.gameObject.AddComponent<GeckoAnimationControllerAnimaions>();
+                JsonUtility.FromJsonOverwrite("{'GeckoInAnimation':'in','GeckoOnScreenStateAnimation':'on-screen','GeckoIdleAnimation':'idle','GeckoOutAnimation':'out'}".Replace('\'', '"'), animations);
+                animations.GeckoAnimationSkeleton = gecko;
+                Set(c, "animations", animations);
+                Set(c, "OffScreenAction", PropAction(c, Wait(0.2f), Invoke("changeState")));
+                Set(c, "InAction", PropAction(c, Coroutine("playInAnimation"), Invoke("setOnScreenState")));
+                Set(c, "OnScreenAction", PropAction(c, Coroutine("playIdleAnimation"), Invoke("changeState")));
+                Set(c, "OutAction", PropAction(c, Coroutine("playOutAnimation"), Invoke("setOffScreenState")));
+            });
 
             Engine.RunFor(1f);
             Assert.Equal(new[] { "in", "on-screen", "idle" }, started);

@@ -297,7 +297,7 @@ namespace UnityEngine
             public void BindToName(Type serializedType, out string assemblyName, out string typeName) { assemblyName = null; typeName = serializedType.FullName; }
         }
 
-        private static JsonSerializer reader, writer;
+        private static JsonSerializer reader, writer, typedWriter;
 
         /// <summary>Objects of the file being read that carry an "$id", for {"$ref": "#id"} within that file.</summary>
         private static readonly Dictionary<string, Object> localObjects = new Dictionary<string, Object>();
@@ -333,13 +333,29 @@ namespace UnityEngine
             return writer;
         }
 
+        /// <summary>For a [SerializeReference] field: each value is written with its own class ("$type"), which the reader restores.</summary>
+        private static JsonSerializer TypedWriter()
+        {
+            if (typedWriter == null)
+            {
+                typedWriter = JsonSerializer.Create(new JsonSerializerSettings
+                {
+                    ContractResolver = new FieldResolver(new ObjectWriter()),
+                    ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
+                    TypeNameHandling = TypeNameHandling.Objects,
+                    SerializationBinder = new TypeBinder(),
+                });
+            }
+            return typedWriter;
+        }
+
         internal static JObject FieldsOf(object obj, JsonSerializer serializer)
         {
             JObject o = new JObject();
             foreach (FieldInfo f in SerializedData.SerializedFields(obj.GetType()))
             {
                 object v = f.GetValue(obj);
-                o[f.Name] = v == null ? JValue.CreateNull() : JToken.FromObject(v, serializer);
+                o[f.Name] = v == null ? JValue.CreateNull() : JToken.FromObject(v, f.IsDefined(typeof(SerializeReference), false) ? TypedWriter() : serializer);
             }
             return o;
         }

@@ -66,6 +66,8 @@ namespace UnityEngine
         #region life cycle
         internal static void ActivateHierarchy(GameObject go)
         {
+            // Children that Awake or OnEnable instantiate under this object wake on their own.
+            Transform[] children = go.transform.children.ToArray();
             foreach (Component c in go.components.ToArray())
             {
                 if (!go.activeInHierarchy)
@@ -74,7 +76,7 @@ namespace UnityEngine
                 }
                 Activate(c);
             }
-            foreach (Transform child in go.transform.children.ToArray())
+            foreach (Transform child in children)
             {
                 if (child.gameObject.activeSelf && go.activeInHierarchy)
                 {
@@ -458,7 +460,11 @@ namespace UnityEngine
             PlayerPrefs.Reload();
             Resources.ClearCache();
             SceneManager.Reset();
+            Screen.Reset();
             Application.ResetEvents();
+            Application.systemLanguage = SystemLanguage.English;
+            Cursor.visible = true;
+            Cursor.lockState = CursorLockMode.None;
         }
     }
 }

@@ -201,6 +201,9 @@ namespace UnityEngine.SceneManagement
             sceneLoaded = null;
             sceneUnloaded = null;
             activeSceneChanged = null;
+            contents.Clear();
+            buildScenes.Clear();
+            buildScenes.Add(BootScene);
         }
     }
 }

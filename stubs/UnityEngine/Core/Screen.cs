@@ -44,6 +44,11 @@ namespace UnityEngine
             }
         }
 
+        internal static void Reset()
+        {
+            SetResolution(1920, 1080, FullScreenMode.Windowed);
+        }
+
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             w = width;

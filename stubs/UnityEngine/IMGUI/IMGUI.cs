@@ -47,7 +47,7 @@ namespace UnityEngine
         public static bool enabled { get; set; } = true;
 
         /// <summary>The text of the last label drawn, for a reader of what the GUI would show.</summary>
-        public static string lastLabel { get; private set; }
+        public static string lastLabel { get; internal set; }
 
         public static void Label(Rect position, string text) { lastLabel = text; }
         public static void Label(Rect position, GUIContent content) { lastLabel = content == null ? null : content.text; }
@@ -56,15 +56,15 @@ namespace UnityEngine
 
     public static class GUILayout
     {
-        public static void Label(string text, params GUILayoutOption[] options) { }
-        public static void Label(GUIContent content, params GUILayoutOption[] options) { }
+        public static void Label(string text, params GUILayoutOption[] options) { GUI.lastLabel = text; }
+        public static void Label(GUIContent content, params GUILayoutOption[] options) { GUI.lastLabel = content == null ? null : content.text; }
         public static bool Button(string text, params GUILayoutOption[] options) { return false; }
         public static bool Button(GUIContent content, params GUILayoutOption[] options) { return false; }
         public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }
         public static bool Toggle(bool value, GUIContent content, params GUILayoutOption[] options) { return value; }
         public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options) { return selected; }
         public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) { return value; }
-        public static string TextArea(string text, params GUILayoutOption[] options) { return text; }
+        public static string TextArea(string text, params GUILayoutOption[] options) { GUI.lastLabel = text; return text; }
         public static void BeginHorizontal(params GUILayoutOption[] options) { }
         public static void EndHorizontal() { }
         public static void BeginArea(Rect screenRect) { }
