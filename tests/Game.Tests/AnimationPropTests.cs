@@ -80,33 +80,6 @@ namespace Game.Tests
             return started;
         }
 
-        protected static object Get(object target, string field)
-        {
-            for (Type type = target.GetType(); type != null; type = type.BaseType)
-            {
-                System.Reflection.FieldInfo info = type.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
-                if (info != null)
-                {
-                    return info.GetValue(target);
-                }
-            }
-            throw new ArgumentException(field);
-        }
-
-        protected static void Set(object target, string field, object value)
-        {
-            for (Type type = target.GetType(); type != null; type = type.BaseType)
-            {
-                System.Reflection.FieldInfo info = type.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
-                if (info != null)
-                {
-                    info.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new ArgumentException(field);
-        }
-
         /// <summary>An InvokeMethodCommand calling the exposed method of the action's "prop".</summary>
         protected static string Invoke(string method) => "{'$type':'ZalveTec.Actions.InvokeMethodCommand','method':{'linkedBehaviour':{'exposedName':'prop'},'methodName':'" + method + "'}}";
 

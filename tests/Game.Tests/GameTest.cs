@@ -40,6 +40,31 @@ namespace Game.Tests
             return Start.Boot.Build();
         }
 
+        /// <summary>A serialized field's value, as the scene's or asset's data holds it.</summary>
+        protected static object Get(object target, string field)
+        {
+            return fieldOf(target, field).GetValue(target);
+        }
+
+        /// <summary>Sets a serialized field (a reference to a scene object, say), as the scene's or asset's data would.</summary>
+        protected static void Set(object target, string field, object value)
+        {
+            fieldOf(target, field).SetValue(target, value);
+        }
+
+        private static System.Reflection.FieldInfo fieldOf(object target, string field)
+        {
+            for (Type type = target.GetType(); type != null; type = type.BaseType)
+            {
+                System.Reflection.FieldInfo found = type.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            throw new ArgumentException(field);
+        }
+
         /// <summary>An asset of the game's own type with the serialized fields the JSON gives it, as a data file would load it.</summary>
         protected static T Asset<T>(string json) where T : ScriptableObject
         {

@@ -128,24 +128,6 @@ namespace Game.Tests
             return action;
         }
 
-        protected static object Get(object target, string field) => info(target, field).GetValue(target);
-
-        /// <summary>Sets a serialized field, as the scene or asset data holds it.</summary>
-        protected static void Set(object target, string field, object value) => info(target, field).SetValue(target, value);
-
-        private static FieldInfo info(object target, string field)
-        {
-            for (Type type = target.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo found = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            throw new ArgumentException(field);
-        }
-
         /// <summary>An inactive scene object at the local position; activate it once its components are set.</summary>
         protected static GameObject Obj(string name, float x = 0f, float y = 0f, Transform parent = null)
         {

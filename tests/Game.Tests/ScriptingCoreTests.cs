@@ -97,25 +97,6 @@ namespace Game.Tests
             return statements.Statements.OfType<T>().First();
         }
 
-        /// <summary>A serialized field's value, as the scene's data holds it.</summary>
-        protected static object Get(object target, string field) => fieldOf(target, field).GetValue(target);
-
-        /// <summary>Sets a serialized field, as the scene's data would.</summary>
-        protected static void Set(object target, string field, object value) => fieldOf(target, field).SetValue(target, value);
-
-        private static System.Reflection.FieldInfo fieldOf(object target, string field)
-        {
-            for (Type type = target.GetType(); type != null; type = type.BaseType)
-            {
-                System.Reflection.FieldInfo info = type.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
-                if (info != null)
-                {
-                    return info;
-                }
-            }
-            throw new ArgumentException(field);
-        }
-
         protected static T Placed<T>(string name, params (string field, object value)[] fields) where T : Component => Placed<T>(name, "{}", fields);
 
         /// <summary>A scene object with the component, its serialized fields set as the scene holds them (JSON, then scene references), then activated.</summary>

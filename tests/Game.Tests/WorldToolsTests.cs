@@ -49,30 +49,6 @@ namespace Game.Tests
             return ((CBActionStatements)Get(action, "actionStatements")).Statements.OfType<T>().First();
         }
 
-        protected static object Get(object target, string field)
-        {
-            return info(target, field).GetValue(target);
-        }
-
-        /// <summary>Sets a serialized field, as the scene's data would.</summary>
-        protected static void Set(object target, string field, object value)
-        {
-            info(target, field).SetValue(target, value);
-        }
-
-        private static System.Reflection.FieldInfo info(object target, string field)
-        {
-            for (Type type = target.GetType(); type != null; type = type.BaseType)
-            {
-                System.Reflection.FieldInfo found = type.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            throw new ArgumentException(field);
-        }
-
         /// <summary>A scene object at the position with the component, its serialized fields set as the scene holds them, then activated.</summary>
         protected static T Placed<T>(string name, Vector3 position, params (string field, object value)[] fields) where T : Component
         {
