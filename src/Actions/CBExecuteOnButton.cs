@@ -14,7 +14,7 @@ namespace ZalveTec.Actions
 		public ButtonEventType EventType;
 
 		/// <summary>
-		/// Must be an axis name defined in the Input Manager; UnityEngine.Input.GetButton throws on unknown
+		/// Must be an axis name defined in the Input Manager; Input.GetButton throws on unknown
 		/// names.
 		/// </summary>
 		[InputAxis]
