@@ -46,7 +46,7 @@ namespace ZalveTec.Actions
 
                 Run(); // Check status of active commands ASAP
             }
-            else if (executionMode == CBActionExecutionModeEnum.Execute && isCutscene)
+            else if (executionMode == CBActionExecutionModeEnum.Execute && isCutscene && isSkippable)
             {
                 foreach (var command in activeCommandsList)
                 {

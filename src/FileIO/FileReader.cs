@@ -7,9 +7,14 @@ namespace ZalveTec.FileIO {
     public static Dictionary<string, string> ReadCSV(string text)
     {
       Dictionary<string, string> dict = new Dictionary<string, string>();
-      for(int i = 0; i < text.Length; ++i)
+      foreach(string rawLine in text.Split('\n'))
       {
-        Debug.Log(text[i]);
+        string line = rawLine.TrimEnd('\r');
+        if(line.Length > 0)
+        {
+          string[] parts = line.Split(new[] { ',' }, 2);
+          dict[parts[0]] = parts.Length > 1 ? parts[1] : "";
+        }
       }
       return dict;
     }

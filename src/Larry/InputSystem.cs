@@ -566,10 +566,10 @@ namespace ZalveTec.Larry
                     if (currentCharacter != null)
                     {
                         currentCharacter.Stop();
-                    }
 
-                    Vector3 lookAt = hotspot.GetLookAtPosition();
-                    currentCharacter.SetAlignment((lookAt - currentCharacter.GetPosition()).GetAlignment());
+                        Vector3 lookAt = hotspot.GetLookAtPosition();
+                        currentCharacter.SetAlignment((lookAt - currentCharacter.GetPosition()).GetAlignment());
+                    }
 
                     inputAction = new InputAction(hotspot, actionRef.LinkedAction);
                     executeCurrentAction();

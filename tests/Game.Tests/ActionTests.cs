@@ -47,7 +47,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SkippingACutsceneFinishesItsCommandsAtOnceAndRaisesTheEvents()
+        public void SkippingACutsceneFinishesItsCommandsAtOnceAndRaisesTheEventsUnlessItIsNotSkippable()
         {
             ActionSystem actions = SystemManager.GetSystem<ActionSystem>();
             List<string> events = new List<string>();
@@ -70,6 +70,22 @@ namespace Game.Tests
             Assert.False(actions.IsCutsceneRunning());
             Assert.False(action.IsActive());
             Assert.Equal(new[] { "started", "skipping", "stopped skipping", "ended" }, events.ToArray());
+
+            GameObject door = new GameObject("Door");
+            CBAction fixedScene = Action("[{'$type':'ZalveTec.Actions.CBStartCutsceneStatement','isSkippable':false}," + wait(30f) + "," + setActive("door", false) +
+                ",{'$type':'ZalveTec.Actions.CBEndCutsceneStatement'}]", ("door", door));
+            actions.SkipAction(fixedScene);
+            Engine.RunFrames(5);
+            Assert.False(door.activeSelf);
+            Assert.False(fixedScene.IsActive());
+
+            door.SetActive(true);
+            actions.StartAction(fixedScene);
+            Engine.RunFrames(3);
+            actions.SkipActions();
+            Engine.RunFrames(5);
+            Assert.True(door.activeSelf);
+            Assert.True(actions.IsCutsceneRunning());
         }
 
         [Fact]

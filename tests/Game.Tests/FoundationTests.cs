@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -130,6 +131,14 @@ namespace Game.Tests
 
             ZalveTec.FileIO.ResourcesFile file = JsonUtility.FromJson<ZalveTec.FileIO.ResourcesFile>("{\"fileName\":\"Version\"}");
             Assert.Equal("1207", file.Load<CBBuildVersion>().GetID());
+        }
+
+        [Fact]
+        public void ReadCSVSplitsEachLineAtItsFirstComma()
+        {
+            Dictionary<string, string> values = ZalveTec.FileIO.FileReader.ReadCSV("name,Larry\r\n\r\nquote,a, b\nlast,1");
+
+            Assert.Equal(new Dictionary<string, string> { { "name", "Larry" }, { "quote", "a, b" }, { "last", "1" } }, values);
         }
     }
 

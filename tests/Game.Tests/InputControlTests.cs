@@ -267,7 +267,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ClickingAHotspotUnderTheCursorRunsItsInteractActionAndRightClickingItsExamineAction()
+        public void ClickingAHotspotUnderTheCursorRunsItsInteractActionRightClickingItsExamineActionAndDoubleClickingItsQuickAction()
         {
             BootSystems();
             List<string> logs = new List<string>();
@@ -294,6 +294,7 @@ namespace Game.Tests
             HotspotComponent hotspot = door.AddComponent<HotspotComponent>();
             wire(hotspot, "onInteract", new HotspotActionRef(Action("[{'$type':'ZalveTec.Actions.CBLogCommand','message':{'$type':'ZalveTec.Actions.CBConstantStringParameter','constValue':'used'}}]"), false));
             wire(hotspot, "onExamine", new HotspotActionRef(Action("[{'$type':'ZalveTec.Actions.CBLogCommand','message':{'$type':'ZalveTec.Actions.CBConstantStringParameter','constValue':'examined'}}]"), false));
+            wire(hotspot, "onQuickInteract", Action("[{'$type':'ZalveTec.Actions.CBLogCommand','message':{'$type':'ZalveTec.Actions.CBConstantStringParameter','constValue':'quick'}}]"));
             wire(door.AddComponent<HotspotColliderComponent>(), "linkedHotspot", hotspot);
             door.SetActive(true);
             Vector3 screen = Vector3.Scale(camera.WorldToViewportPoint(door.transform.position), new Vector3(Screen.width, Screen.height, 0f));
@@ -303,6 +304,10 @@ namespace Game.Tests
             press("click " + screen.x + " " + screen.y, "click " + screen.x + " " + screen.y + " 1");
 
             Assert.Equal(new[] { "used", "examined" }, logs.FindAll(l => l == "used" || l == "examined").ToArray());
+
+            Engine.RunFor(0.5f);
+            press("click " + screen.x + " " + screen.y, "click " + screen.x + " " + screen.y);
+            Assert.Contains("quick", logs);
         }
 
         [Fact]

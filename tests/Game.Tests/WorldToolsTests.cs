@@ -815,23 +815,30 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void OnMonoMessageRoutesEachMessageItHandlesToItsOwnValue()
+        public void OnMonoMessageRoutesEachMessageTheEngineRaisesToItsOwnValue()
         {
-            System.Reflection.MethodInfo[] handlers = typeof(OnMonoMessage).GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly)
-                .Where(m => Enum.IsDefined(typeof(MonoMessagesEnum), m.Name)).ToArray();
-            Assert.Equal(Enum.GetValues(typeof(MonoMessagesEnum)).Length - 1, handlers.Length);
-            foreach (System.Reflection.MethodInfo handler in handlers)
+            MonoMessagesEnum[] raised = { MonoMessagesEnum.Awake, MonoMessagesEnum.OnEnable, MonoMessagesEnum.Start, MonoMessagesEnum.FixedUpdate, MonoMessagesEnum.Update,
+                MonoMessagesEnum.LateUpdate, MonoMessagesEnum.OnGUI, MonoMessagesEnum.OnTransformParentChanged, MonoMessagesEnum.OnDisable, MonoMessagesEnum.OnDestroy, MonoMessagesEnum.OnApplicationQuit };
+            GameObject holder = new GameObject("Holder");
+            Dictionary<MonoMessagesEnum, CBExecuteOnMonoMessage> listeners = new Dictionary<MonoMessagesEnum, CBExecuteOnMonoMessage>();
+            foreach (MonoMessagesEnum message in raised)
             {
-                CBExecuteOnMonoMessage listener = Placed<CBExecuteOnMonoMessage>("On " + handler.Name, Vector3.zero,
-                    ("message", Enum.Parse(typeof(MonoMessagesEnum), handler.Name)), ("action", Action("[" + log("got " + handler.Name) + "]")));
-                handler.Invoke(listener, handler.GetParameters().Select(p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray());
+                listeners[message] = Placed<CBExecuteOnMonoMessage>("On " + message, Vector3.zero, ("message", message), ("action", Action("[" + log("got " + message) + "]")));
+                listeners[message].transform.SetParent(holder.transform);
             }
             Engine.RunFrames(3);
+            Assert.Single(logs, "got OnTransformParentChanged");
 
-            foreach (System.Reflection.MethodInfo handler in handlers)
-            {
-                Assert.Contains("got " + handler.Name, logs);
-            }
+            holder.transform.SetParent(new GameObject("Room").transform);
+            listeners[MonoMessagesEnum.OnDisable].enabled = false;
+            UnityEngine.Object.Destroy(listeners[MonoMessagesEnum.OnDestroy].gameObject);
+            Engine.RunFrames(3);
+            Engine.Quit();
+            Engine.RunFrame();
+            Engine.RunFrame();
+
+            Assert.Equal(2, logs.Count(l => l == "got OnTransformParentChanged"));
+            Assert.Equal(raised.Select(m => "got " + m).OrderBy(m => m), logs.Where(l => l.StartsWith("got ")).Distinct().OrderBy(m => m));
         }
     }
 

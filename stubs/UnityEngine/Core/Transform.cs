@@ -93,7 +93,21 @@ namespace UnityEngine
                     Engine.DeactivateHierarchy(gameObject);
                 }
             }
+            sendParentChanged();
+        }
+
+        /// <summary>A direct or indirect parent changed: the message goes to the behaviours of this object and of its children.</summary>
+        private void sendParentChanged()
+        {
             Messages.Send(this, "OnTransformParentChanged");
+            foreach (MonoBehaviour b in gameObject.GetComponents<MonoBehaviour>())
+            {
+                Messages.Send(b, "OnTransformParentChanged");
+            }
+            foreach (Transform child in children.ToArray())
+            {
+                child.sendParentChanged();
+            }
         }
 
         private static float div(float a, float b)
