@@ -105,6 +105,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ARestartAfterAnUnlockKeepsAChangedVolume()
+        {
+            CBDatabaseRef music = new CBDatabaseRef("pref-music-volume");
+            prefs.SetFloat(music, 0.4f);
+            prefs.SetInt(Drinks, 8);
+            prefs.SavePlayerPrefs();
+
+            Engine.Reset();
+            Engine.SetDataPath(DataPath);
+            BootSystems();
+            PlayerPrefsSystem restarted = SystemManager.GetSystem<PlayerPrefsSystem>();
+            restarted.LoadPlayerPrefs();
+
+            Assert.True(restarted.GetBool(Regular));
+            Assert.Equal(0.4f, restarted.GetFloat(music));
+        }
+
+        [Fact]
         public void UpdateBackendCommandSendsProgressAndSynchCommandMergesTheBackendStateByMaxAndOrThenPushesItBack()
         {
             prefs.SetInt(Drinks, 2);
