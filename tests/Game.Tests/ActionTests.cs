@@ -138,6 +138,7 @@ namespace Game.Tests
         [Fact]
         public void ClearSavegameCommandDeletesTheSlotWithoutBeingRegistered()
         {
+            EnterScreen();
             SavegameSystem savegames = SystemManager.GetSystem<SavegameSystem>();
             savegames.WriteSavegame(2);
             Assert.True(savegames.SavegameExists(2));

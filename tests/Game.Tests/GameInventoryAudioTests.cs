@@ -223,6 +223,7 @@ namespace Game.Tests
         [Fact]
         public void TheSavegameKeepsTheItemsAndTheEquippedItemAndTheirLoadRestoresThem()
         {
+            EnterScreen();
             ZalveTec.Savegame.SavegameSystem savegames = Sys<ZalveTec.Savegame.SavegameSystem>();
             inventory.AddItem(Ref("inv-larry"), Ref("item-key"));
             inventory.SetEquippedItem(Ref("item-key"));

@@ -40,6 +40,13 @@ namespace Game.Tests
             return Start.Boot.Build();
         }
 
+        /// <summary>Enters the street screen, as a game does before it saves: a save's metadata names the current screen.</summary>
+        protected static void EnterScreen()
+        {
+            ZalveTec.Systems.SystemManager.GetSystem<ZalveTec.Larry.ScreenSystem>().LoadScreen(new ZalveTec.Databases.CBDatabaseRef("screen-street"));
+            Assert.True(Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Street", 100));
+        }
+
         /// <summary>A serialized field's value, as the scene's or asset's data holds it.</summary>
         protected static object Get(object target, string field)
         {

@@ -435,6 +435,7 @@ namespace Game.Tests
         [Fact]
         public void VariablesStartAtTheirDefaultsRaiseChangesAndComeBackFromTheSavegame()
         {
+            EnterScreen();
             VariableSystem variables = SystemManager.GetSystem<VariableSystem>();
             ZalveTec.Savegame.SavegameSystem savegames = SystemManager.GetSystem<ZalveTec.Savegame.SavegameSystem>();
             CBBoolVariableData flag = Asset<CBBoolVariableData>(Flag);
@@ -482,6 +483,7 @@ namespace Game.Tests
         [Fact]
         public void PauseSessionPressBuildAndPlayTimeFlowThroughCommandsConditionsAndElements()
         {
+            EnterScreen();
             ZalveTec.GlobalState.GlobalStateSystem globals = SystemManager.GetSystem<ZalveTec.GlobalState.GlobalStateSystem>();
             ZalveTec.Expressions.ExpressionSystem expressions = SystemManager.GetSystem<ZalveTec.Expressions.ExpressionSystem>();
             ZalveTec.Expressions.CBBoolExpressionData session = Expression<ZalveTec.Expressions.CBBoolExpressionData>(graph("session", "Bool", node("s-run", "GlobalState.GameSessionRunningElement")));
@@ -520,6 +522,7 @@ namespace Game.Tests
         [Fact]
         public void SavegameSlotsWriteTheirFilesLoadThemIntoTheListenersAndClearThem()
         {
+            EnterScreen();
             ZalveTec.Savegame.SavegameSystem savegames = SystemManager.GetSystem<ZalveTec.Savegame.SavegameSystem>();
             ZalveTec.Settings.PlayerPrefsSystem prefs = SystemManager.GetSystem<ZalveTec.Settings.PlayerPrefsSystem>();
             VariableSystem variables = SystemManager.GetSystem<VariableSystem>();
@@ -546,6 +549,7 @@ namespace Game.Tests
             Assert.Equal(40, variables.Evaluate(gold));
             Assert.Equal("last exists", logs.Last());
             Assert.Equal(new[] { "save", "unload", "load" }, events.ToArray());
+            EnterScreen();
 
             ZalveTec.Expressions.CBBoolExpressionData slotThree = Expression<ZalveTec.Expressions.CBBoolExpressionData>(graph("slot-three", "Bool",
                 node("slot", "Expressions.ConstIntElement", "'intValue':3"), node("slot-exists", "Savegame.SavegameExistsElement", "'slotId':" + refTo("slot"))));

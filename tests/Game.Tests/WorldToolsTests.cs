@@ -219,6 +219,7 @@ namespace Game.Tests
         [Fact]
         public void RevealedKnowledgeIsReadByConditionsAndExpressionsAndKeptInTheSavegame()
         {
+            EnterScreen();
             KnowsCondition knowsBar = Asset<KnowsCondition>("{" + KnowsBar + "}");
             KnowsCondition forgotOwnName = Asset<KnowsCondition>("{'knowledgeInventory':{'KeyId':'kinventory-larry'},'knowledge':{'KeyId':'knowledge-own-name'},'not':true}");
             CBBoolExpressionData knowsExpression = (CBBoolExpressionData)Get(Asset<CBBoolExpressionCondition>("{'expression':{'$id':'knows','elements':[{'$id':'element','$type':'ZalveTec.AI.KnowsElement','expr':{'$ref':'#knows'}," + KnowsBar +
