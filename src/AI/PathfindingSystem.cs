@@ -90,13 +90,17 @@ namespace ZalveTec.AI
 
                         Vector3[] points = pathFinder.FindPathImmediate();
 
-                        // A null result leaves the path empty, and agents reading it then throw.
-                        if (points != null)
+                        // With no points found the path holds only the origin, so the agent stays put.
+                        if (points != null && points.Length > 0)
                         {
                             foreach (Vector3 v in points)
                             {
                                 path.Add(v);
                             }
+                        }
+                        else
+                        {
+                            path.Add(origin.Pos);
                         }
                     }
                 }
