@@ -83,6 +83,7 @@ namespace ZalveTec.Actions
             if (startedActions.Contains(action))
             {
                 Debug.Log(string.Format("can't start action {0} because it has already been started.", action.name), action);
+                return false;
             }
 
             action.OnStart();
