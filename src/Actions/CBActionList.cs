@@ -47,7 +47,10 @@ namespace ZalveTec.Actions
         public override void Skip(bool force = false)
         {
             // currentAction stays null until OnStart has picked an action.
-            currentAction.Skip(force);
+            if (currentAction != null)
+            {
+                currentAction.Skip(force);
+            }
         }
 
         private CBBaseAction Next()
