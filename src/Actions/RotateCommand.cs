@@ -50,9 +50,8 @@ namespace ZalveTec.Actions
         public override void UpdateCommand()
         {
             float currentValue = speed * Time.deltaTime;
-            // Rotate treats rotV in the object's local space, but rotV was taken from world-space
-            // axes. The two agree only while the start rotation is the identity.
-            resolvedTargetTransform.Rotate(rotV, currentValue);
+            // rotV was taken from world-space axes, so Rotate is told to treat it in world space.
+            resolvedTargetTransform.Rotate(rotV, currentValue, Space.World);
             // Abs lets a negative speed also use up the distance. The last step may overshoot,
             // because it is not clamped.
             currentDistance -= Mathf.Abs(currentValue);
