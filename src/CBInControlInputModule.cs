@@ -38,7 +38,7 @@ namespace ZalveTec  {
                     // Pointer id -1 is Unity's left mouse pointer, so the object under its last
                     // raycast wins over the selected object.
                     PointerEventData eventData = GetLastPointerEventData(-1);
-                    if (eventData != null) {
+                    if (eventData != null && eventData.pointerCurrentRaycast.gameObject != null) {
                         return eventData.pointerCurrentRaycast.gameObject;
 					}
                     return eventSystem.currentSelectedGameObject;
