@@ -129,10 +129,10 @@ namespace ZalveTec.Cameras
                     {
                         cam.SetAspectRatio(aspectRatioInverse);
                     }
-                    activeClearCamera.SetAspectRatio(aspectRatioInverse);
-                    activeUICamera.SetAspectRatio(aspectRatioInverse);
-                    activePostUICamera.SetAspectRatio(aspectRatioInverse);
-                    activeFadeCamera.SetAspectRatio(aspectRatioInverse);
+                    if (activeClearCamera != null) activeClearCamera.SetAspectRatio(aspectRatioInverse);
+                    if (activeUICamera != null) activeUICamera.SetAspectRatio(aspectRatioInverse);
+                    if (activePostUICamera != null) activePostUICamera.SetAspectRatio(aspectRatioInverse);
+                    if (activeFadeCamera != null) activeFadeCamera.SetAspectRatio(aspectRatioInverse);
                 }
 
                 throwScreenSizeChangedEvent();
