@@ -109,7 +109,7 @@ namespace ZalveTec.Extensions
 
         public static bool IsLeavingState(this Animator animator, int state, int layer)
         {
-            return animator.IsInTransition(layer) && animator.GetNextAnimatorStateInfo(layer).shortNameHash != state;
+            return animator.IsInTransition(layer) && animator.IsCurrentState(state, layer) && animator.GetNextAnimatorStateInfo(layer).shortNameHash != state;
         }
 
 
