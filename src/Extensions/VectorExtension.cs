@@ -14,13 +14,13 @@ namespace ZalveTec.Extensions
             return new Vector3(vector.x, vector.y, vector.z);
         }
 
-        public static void Copy(this Vector2 vector, Vector2 other)
+        public static void Copy(this ref Vector2 vector, Vector2 other)
         {
             vector.x = other.x;
             vector.y = other.y;
         }
 
-        public static void Copy(this Vector3 vector, Vector3 other)
+        public static void Copy(this ref Vector3 vector, Vector3 other)
         {
             vector.x = other.x;
             vector.y = other.y;

@@ -273,8 +273,7 @@ namespace ZalveTec.Utils
                 if (itemsCount != items) throwPageChangedEvent(currentPage);
 
                 itemsCount = items;
-                // Copy is an extension call on a struct copy; the cached size is only as current
-                // as that call makes it.
+                // Copy writes into the cached size, so the next change of size is seen again.
                 listContainerCachedSize.Copy(currentListContainerSize);
             }
         }
