@@ -116,15 +116,17 @@ namespace ZalveTec.FSM
         /// <summary>
         /// Follows transitions in a chain within one frame. After each successful change, the new
         /// state's transitions are checked, until none fires or changeState fails. Before start,
-        /// changeState returns false, so nothing moves. Conditions that stay true around a cycle,
-        /// e.g. automatic A to B and B to A, never let this loop end.
+        /// changeState returns false, so nothing moves. A state already reached this frame is not
+        /// entered again, so a cycle such as automatic A to B and B to A stops for this frame.
         /// </summary>
         void LateUpdate()
         {
             T candidate = activeState;
             List<Transition> transitions = null;
+            HashSet<T> visited = new HashSet<T>();
+            visited.Add(candidate);
 
-            while (transitionMap.TryGetValue(candidate, out transitions) && getTransition(transitions, out candidate) && changeState(candidate))
+            while (transitionMap.TryGetValue(candidate, out transitions) && getTransition(transitions, out candidate) && visited.Add(candidate) && changeState(candidate))
             {
 
             }

@@ -742,6 +742,15 @@ namespace Game.Tests
 
             Assert.Equal(ScriptingDoorState.Closed, door.CurrentState);
             Assert.Equal(new[] { "enter Locked from Locked", "exit Locked to Open", "enter Open from Locked", "exit Open to Closed", "enter Closed from Open" }, ScriptingDoorStateNote.Notes.ToArray());
+
+            // Automatic transitions both ways: a frame ends after one round instead of looping.
+            ScriptingDoorFlow swing = AStateMachine<ScriptingDoorState, ScriptingDoor>.Create<ScriptingDoorFlow>(new GameObject("Swing"));
+            states(swing);
+            swing.AddAutomaticTransition(ScriptingDoorState.Closed, ScriptingDoorState.Open);
+            swing.AddAutomaticTransition(ScriptingDoorState.Open, ScriptingDoorState.Closed);
+            swing.SetInitialState(ScriptingDoorState.Closed);
+            Assert.True(System.Threading.Tasks.Task.Run(() => Engine.RunFrame()).Wait(5000));
+            Assert.Equal(ScriptingDoorState.Open, swing.CurrentState);
         }
     }
 
