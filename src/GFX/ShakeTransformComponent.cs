@@ -13,6 +13,7 @@ namespace ZalveTec.GFX
 		bool isShaking = false;
 
 		Vector3 savedPosition;
+		Vector3 savedLocalPosition;
 		Transform cachedTransform;
 		Transform CachedTransform  { get {
 			if ( cachedTransform == null ) {
@@ -27,6 +28,7 @@ namespace ZalveTec.GFX
 			this.magnitude = magnitude;
 			this.frequency = frequency;
 			savedPosition  = gameObject.transform.position;
+			savedLocalPosition = gameObject.transform.localPosition;
 			isShaking      = true;
 		}	            
 	            
@@ -47,8 +49,8 @@ namespace ZalveTec.GFX
                 // PerlinNoise is roughly 0..1, so after clamping and subtracting 0.5 the offset
                 // stays within plus or minus magnitude/2, e.g. magnitude 0.4 gives at most 0.2
                 // either way.
-                position.x = magnitude * ( Mathf.Clamp01( Mathf.PerlinNoise ( time, 0 ) ) - 0.5f );
-                position.y = magnitude * ( Mathf.Clamp01 ( Mathf.PerlinNoise ( 0, time ) ) - 0.5f );
+                position.x = savedLocalPosition.x + magnitude * ( Mathf.Clamp01( Mathf.PerlinNoise ( time, 0 ) ) - 0.5f );
+                position.y = savedLocalPosition.y + magnitude * ( Mathf.Clamp01 ( Mathf.PerlinNoise ( 0, time ) ) - 0.5f );
                 CachedTransform.localPosition = position;
             }
 		}

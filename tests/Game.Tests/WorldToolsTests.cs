@@ -525,8 +525,8 @@ namespace Game.Tests
             {
                 Engine.RunFrame();
                 positions.Add(sign.transform.position);
-                Assert.InRange(sign.transform.position.x, -0.2f, 0.2f);
-                Assert.InRange(sign.transform.position.y, -0.2f, 0.2f);
+                Assert.InRange(sign.transform.position.x, 2.8f, 3.2f);
+                Assert.InRange(sign.transform.position.y, 3.8f, 4.2f);
                 Assert.Equal(5f, sign.transform.position.z);
             }
             Assert.True(positions.Count > 5);
