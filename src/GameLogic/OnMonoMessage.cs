@@ -241,6 +241,7 @@ namespace ZalveTec.GameLogic
         private void OnRenderImage(RenderTexture src, RenderTexture dest)
         {
             Execute(MonoMessagesEnum.OnRenderImage);
+            Graphics.Blit(src, dest);
         }
 
         private void OnRenderObject()

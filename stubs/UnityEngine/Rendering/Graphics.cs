@@ -11,5 +11,14 @@ namespace UnityEngine
                 target.Fill(Texture.ContentOf(src));
             }
         }
+
+        /// <summary>Copies the source into the render target, which holds one plain colour.</summary>
+        public static void Blit(Texture source, RenderTexture dest)
+        {
+            if (dest != null)
+            {
+                dest.content = Texture.ContentOf(source);
+            }
+        }
     }
 }
