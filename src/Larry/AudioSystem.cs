@@ -590,7 +590,7 @@ namespace ZalveTec.Larry
                 currentMusicCoroutine = null;
             }
 
-            currentMusicCoroutine = base.StartCoroutine(stopMusic(activeMusicSource, activeMusicFadeOutConfig));
+            base.StartCoroutine(stopMusic(activeMusicSource, activeMusicFadeOutConfig));
             // The source is cleared at once while the fade-out coroutine still holds its own
             // reference to it.
             activeMusicSource = null;
@@ -608,7 +608,7 @@ namespace ZalveTec.Larry
                 currentMusicCoroutine = null;
             }
             
-            currentMusicCoroutine = base.StartCoroutine(stopMusic(activeMusicSource, activeMusicFadeOutConfig));
+            base.StartCoroutine(stopMusic(activeMusicSource, activeMusicFadeOutConfig));
             activeMusicSource = null;
             activeBackgroundMusicRef.KeyId = emptyReference.KeyId;
         }

@@ -591,6 +591,15 @@ namespace Game.Tests
             Assert.Equal(new[] { "Street 0.3" }, playing);
             Engine.RunFor(0.6f);
             Assert.Empty(playing);
+
+            // A screen entered while the scene change still fades the old track out lets it end.
+            enterStreet();
+            Engine.RunFor(1.2f);
+            Sys<ScreenSystem>().LoadScene("MainMenu");
+            Engine.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu");
+            enterStreet();
+            Engine.RunFor(2f);
+            Assert.Equal(new[] { "Street 0.6" }, playing);
         }
 
         [Fact]
