@@ -115,7 +115,7 @@ namespace ZalveTec.Larry
 		#region Layout methods
 		/// <summary>
 		/// Rebuilds the list of active child elements on every call, but recomputes the step count
-		/// only when a size changed. Returns whether it did.
+		/// only when a size or the element count changed. Returns whether it did.
 		/// </summary>
 		private bool checkLayout()
 		{
@@ -152,6 +152,11 @@ namespace ZalveTec.Larry
 			foreach (RectTransform child in transformCache)
 			{
 				cachedElements.Add(child);
+			}
+
+			if (scrollType == Type.Elements && maxElement != cachedElements.Count)
+			{
+				needsUpdate = true;
 			}
 
 			if (needsUpdate)
