@@ -176,7 +176,7 @@ namespace ZalveTec.Larry
         }
 
         /// <summary>
-        /// The emotion handler subscribed in OnEnable is not removed here.
+        /// The handlers subscribed in OnEnable are removed here.
         /// </summary>
         private void OnDisable()
         {
@@ -187,6 +187,7 @@ namespace ZalveTec.Larry
 
             cachedCharacterComponent.AlignmentChangedEvent -= onAlignmentChangedEvent;
             cachedCharacterComponent.OutfitChangedEvent -= onOutfitChangedEvent;
+            cachedCharacterComponent.EmotionChangedEvent -= onEmotionChangedEvent;
             cachedCharacterComponent.MovementStateChangedEvent -= onMovementStateChangedEvent;
             cachedCharacterComponent.VoiceOverStateChangedEvent -= onTalkingStateChangedEvent;
         }
