@@ -53,6 +53,12 @@ namespace ZalveTec.Larry
         {
             characterComponent.HotspotChangedEvent -= onHotspotChangedEvent;
 
+            if (currentHotspot != null)
+            {
+                currentHotspot.HotspotStateChangedEvent -= onHotspotEnabled;
+                currentHotspot = null;
+            }
+
             if (snoopComponent != null)
             {
                 Destroy(snoopComponent);
