@@ -505,6 +505,16 @@ namespace ZalveTec.Larry
                     tryDestroyCharacter(characterRef);
                 }
 
+                if (characterRef.KeyId == systemData.GetMainCharacter())
+                {
+                    CharacterComponent mainCharacter = getCharacter(characterRef.KeyId);
+                    if (mainCharacter != currentCharacter)
+                    {
+                        currentCharacter = mainCharacter;
+                        throwCharacterChangedEvent();
+                    }
+                }
+
                 // propagate change
                 throwCharacterScreenChangedEvent(characterRef, screenRef);
             }
