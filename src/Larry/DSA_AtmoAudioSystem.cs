@@ -45,17 +45,36 @@ namespace ZalveTec.Larry
 
         public void OnEnable()
         {
+            StopCoroutine("StopAtmo");
             StartCoroutine("StartAtmo");
         }
 
         public void OnDisable()
         {
-            StartCoroutine("StopAtmo");
+            StopCoroutine("StartAtmo");
+            if (gameObject.activeInHierarchy)
+            {
+                StartCoroutine("StopAtmo");
+            }
+            else
+            {
+                StopAtmoImmediately();
+            }
         }
 
         public void OnDestroy()
         {
-            StartCoroutine("StopAtmo");
+            StopAtmoImmediately();
+        }
+
+        private void StopAtmoImmediately()
+        {
+            if (AtmoObject == null)
+            {
+                return;
+            }
+            atmoLoop.Stop();
+            AtmoObject.SetActive(false);
         }
 
         private IEnumerator StartAtmo()
