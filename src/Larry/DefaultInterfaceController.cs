@@ -293,6 +293,8 @@ namespace ZalveTec.Larry
 					{
 						yield return null;
 					}
+
+					activeMode = InterfaceModeEnum.Inactive;
 				}
 
 				// activeInterface is overwritten only after the hide finishes, because
