@@ -106,12 +106,18 @@ namespace ZalveTec.Larry
                 }
             }
 
+            Resolution tCurrentResolution = settingsSystem.GetScreenResolution();
+            if (!resolutions.Exists(t => tCurrentResolution.width == t.width && tCurrentResolution.height == t.height))
+            {
+                resolutions.Add(tCurrentResolution);
+            }
+
             List<TMP_Dropdown.OptionData> resolutionOptions = resolutions.ConvertAll(r => { return new TMP_Dropdown.OptionData(string.Format("{0} x {1}", r.width, r.height)); });
             resolutionDropdown.AddOptions(resolutionOptions);
 
             Resolution tResolution = settingsSystem.GetScreenResolution();
-            // FindIndex returns -1 when the current screen size is not in the list; the dropdown
-            // is then handed -1 rather than a valid option.
+            // The current screen size was added to the list above when missing, so FindIndex
+            // always yields a valid option.
             resolutionDropdown.value = resolutions.FindIndex(t => tResolution.width == t.width && tResolution.height == t.height);
 
             fullscreenToggle.isOn = settingsSystem.GetScreenFullScreen();
@@ -127,8 +133,7 @@ namespace ZalveTec.Larry
 
         private void OnEnable()
         {
-            // Back reverts unapplied edits the same way the clear button does. This listener is
-            // not removed in OnDisable, so each re-enable adds another copy.
+            // Back reverts unapplied edits the same way the clear button does.
             backButton.onClick.AddListener(onClearButtonSubmitted);
             fullscreenToggle.onValueChanged.AddListener(onFullscreenChanged);
             resolutionDropdown.onValueChanged.AddListener(onResolutionChanged);
@@ -142,6 +147,7 @@ namespace ZalveTec.Larry
 
         private void OnDisable()
         {
+            backButton.onClick.RemoveListener(onClearButtonSubmitted);
             fullscreenToggle.onValueChanged.RemoveListener(onFullscreenChanged);
             resolutionDropdown.onValueChanged.RemoveListener(onResolutionChanged);
             resolutionButtonLeft.onClick.RemoveListener(onResolutionButtonLeftSubmit);

@@ -144,8 +144,7 @@ namespace ZalveTec.Larry
 
         private void OnEnable()
         {
-            // Back discards staged language choices like clear; it is added here but never removed
-            // in OnDisable.
+            // Back discards staged language choices like clear.
             backButton.onClick.AddListener(onClearButtonSubmitted);
 
             textLanguageDropdown.onValueChanged.AddListener(onTextLanguageDropdownValueChanged);
@@ -169,6 +168,8 @@ namespace ZalveTec.Larry
 
         private void OnDisable()
         {
+            backButton.onClick.RemoveListener(onClearButtonSubmitted);
+
             textLanguageDropdown.onValueChanged.RemoveListener(onTextLanguageDropdownValueChanged);
 
             textLanguageButtonLeft.onClick.RemoveListener(onTextLanguageButtonLeftSubmit);
