@@ -44,8 +44,8 @@ namespace ZalveTec.Larry
 			{
 				// Eased progress shrinks the scale from 10 toward 0; at progress 0 the scale is
 				// 10, at progress 0.5 the eased value is 0.75 and the scale is 2.5.
-				var scale = (1.0f - easingFunction(0, 1, progress)) * 10.0f;
-				// At progress 1 the scale is 0, so invScale and offset become infinite.
+				var scale = Mathf.Max((1.0f - easingFunction(0, 1, progress)) * 10.0f, 1e-4f);
+				// At progress 1 the scale is held at a small positive floor, so invScale and offset stay finite.
 				var invScale = Vector2.one / scale;
 				// Offset keeps the mask centred on the screen middle, then shifts it by center;
 				// with scale 2 and center zero the offset is (0.25, 0.25).
