@@ -102,6 +102,7 @@ namespace ZalveTec.Larry
                 if (isSkipping)
                 {
                     Skip();
+                    yield break;
                 }
                 yield return null;
             }
