@@ -29,6 +29,7 @@ namespace ZalveTec.Larry
 
 		bool active = default;
 		bool isNonIdleAnimationPlaying = default;
+		bool started = default;
 
 		float timer = default;
 
@@ -70,6 +71,7 @@ namespace ZalveTec.Larry
 			// matches the current value right away.
 			expressionSystem.RegisterExpressionChangedCallback(bandAidActiveExpression, UpdateBandAidState);
 			UpdateBandAidState();
+			started = true;
 
 			// The audio system is looked up after the Start branch, but none of those branches
 			// plays a sound.
@@ -81,9 +83,9 @@ namespace ZalveTec.Larry
 
 		void Update() 
 		{
-			// The timer only advances in the else branch, so it holds its value while a random
-			// animation plays; PlayRandomAnimations resets it on completion.
-			if(timer > waitBetweenAnimations && active) 
+			// No new random animation starts while one plays; PlayRandomAnimations resets the
+			// timer on completion.
+			if(timer > waitBetweenAnimations && active && !isNonIdleAnimationPlaying) 
 			{
 				timer = 0.0f;
 				StartCoroutine(PlayRandomAnimations());
@@ -140,12 +142,23 @@ namespace ZalveTec.Larry
 			beckySkeletonAnimation.skeleton.SetAttachment(bandAidSlot, active ? bandAidAttachement : null);
 		}
 
+		void OnEnable() 
+		{
+			if(started) 
+			{
+				expressionSystem.RegisterExpressionChangedCallback(bandAidActiveExpression, UpdateBandAidState);
+				UpdateBandAidState();
+			}
+		}
+
 		/// <summary>
 		/// Deregistration happens on both disable and destroy; a second removal of the same
-		/// callback is expected to have no effect.
+		/// callback is expected to have no effect. A random animation that a deactivation cut off
+		/// no longer counts as playing.
 		/// </summary>
 		void OnDisable() 
 		{
+			isNonIdleAnimationPlaying = false;
 			if(expressionSystem != null) 
 			{
 				expressionSystem.DeregisterExpressionChangedCallback(bandAidActiveExpression, UpdateBandAidState);	
