@@ -50,14 +50,19 @@ namespace ZalveTec.Larry
 
         void OnEnable()
         {
-            // Listeners are added on every enable but removed only on destroy, so each disable and
-            // re-enable cycle adds another copy of every handler.
+            // Listeners are added on every enable and removed again on disable, so each handler
+            // is registered only once.
             continueButton.onClick.AddListener(onContinueButtonSubmit);
             newGameButton.onClick.AddListener(onNewGameButtonSubmit);
             savegamesButton.onClick.AddListener(onSavegamesGameButtonSubmit);
             extrasButton.onClick.AddListener(onExtrasButtonSubmit);
             optionsButton.onClick.AddListener(onOptionsButtonSubmit);
             quitButton.onClick.AddListener(onQuitButtonSubmit);
+        }
+
+        void OnDisable()
+        {
+            OnDestroy();
         }
 
         void OnDestroy()
