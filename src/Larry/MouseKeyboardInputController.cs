@@ -146,8 +146,8 @@ namespace ZalveTec.Larry
 
 		public override bool GetToggleInventoryInput(InputContext context)
 		{
-			return (!context.IsCutsceneRunning && inputActions.ToggleInventoryAction.WasPressed) || 
-				    PlayerActionExtensions.IsPressed( inputActions.ToggleInventoryMouseWheelAction, true );
+			return !context.IsCutsceneRunning && (inputActions.ToggleInventoryAction.WasPressed || 
+				    PlayerActionExtensions.IsPressed( inputActions.ToggleInventoryMouseWheelAction, true ));
 		}
 
 		public override bool GetToggleUnterInput(InputContext context)
