@@ -62,12 +62,9 @@ namespace ZalveTec.Larry {
         }
 
         protected override void onSaveSavegame() {
-            if(entry == null)
-                entry = new CharacterSystemRuntimeData();
-
-            // Saves default values when nothing was ever accessed, so a saved game always holds
-            // this entry.
-            savegameSystem.UpdateSavegameData(savegameID, entry);
+            // Reads the stored data, or default values when there is none, if nothing was accessed
+            // since the last load, so a saved game always holds this entry.
+            savegameSystem.UpdateSavegameData(savegameID, getEntry());
         }
 
         /// <summary>

@@ -84,7 +84,7 @@ namespace ZalveTec.Larry
     /// </summary>
     protected override void onSaveSavegame()
     {
-      savegameSystem.UpdateSavegameData( savegameID, entry );
+      savegameSystem.UpdateSavegameData( savegameID, getEntry() );
     }
 
     /// <summary>

@@ -69,8 +69,8 @@ namespace ZalveTec.Larry
 
 		// OnSaveSavegame is called whenever the user saves a savegame.
 		protected override void onSaveSavegame() {
-			// entry is null if nothing was read since the last load, and it is passed on as null.
-			savegameSystem.UpdateSavegameData(savegameID, entry);
+			// entry is read from the savegame first if nothing was read since the last load.
+			savegameSystem.UpdateSavegameData(savegameID, getEntry());
 		}
 
 		// OnLoadSavegame is called whenever the user loads a savegame.

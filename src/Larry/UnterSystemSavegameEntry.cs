@@ -43,7 +43,7 @@ namespace ZalveTec.Larry
         /// </summary>
         protected override void onSaveSavegame()
         {
-            savegameSystem.UpdateSavegameData(savegameID, entry);
+            savegameSystem.UpdateSavegameData(savegameID, getEntry());
         }
 
         /// <summary>
