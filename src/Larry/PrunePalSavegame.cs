@@ -56,12 +56,12 @@ namespace ZalveTec.Larry
         }
 
         /// <summary>
-        /// Writes whatever entry holds; if nothing read or changed it since the last load, entry is
-        /// null.
+        /// Writes the current entry; if nothing read or changed it since the last load, it is read
+        /// from the savegame first.
         /// </summary>
         protected override void onSaveSavegame()
         {
-            savegameSystem.UpdateSavegameData(savegameID, entry);
+            savegameSystem.UpdateSavegameData(savegameID, getEntry());
         }
 
         /// <summary>
