@@ -40,6 +40,8 @@ namespace ZalveTec.Larry
         /// </summary>
         private static ExpressionSystem expressionSystem;
 
+        private bool started;
+
         public void RegisterSystem(ExpressionSystem expressionSystem)
         {
             PruneTech_BatteryController.expressionSystem = expressionSystem;
@@ -58,6 +60,19 @@ namespace ZalveTec.Larry
             expressionSystem.RegisterExpressionChangedCallback(isBatteryTakenExpressionData, SetState);
 
             // Applies the current state once, since the callbacks only fire on later changes.
+            SetState();
+            started = true;
+        }
+
+        void OnEnable()
+        {
+            if (!started)
+            {
+                return;
+            }
+
+            expressionSystem.RegisterExpressionChangedCallback(isBatteryReachableExpressionData, SetState);
+            expressionSystem.RegisterExpressionChangedCallback(isBatteryTakenExpressionData, SetState);
             SetState();
         }
 
