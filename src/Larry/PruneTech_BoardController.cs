@@ -30,6 +30,8 @@ namespace ZalveTec.Larry
 
         private static ExpressionSystem expressionSystem;
 
+        private bool started;
+
         public void RegisterSystem(ExpressionSystem expressionSystem)
         {
             PruneTech_BoardController.expressionSystem = expressionSystem;
@@ -43,8 +45,20 @@ namespace ZalveTec.Larry
             }
 
             expressionSystem.RegisterExpressionChangedCallback(isWhiteBoardBurntExpressionData, SetState);
+            started = true;
 
             // Sets the starting pose, as the callback only reacts to later changes.
+            SetState();
+        }
+
+        void OnEnable()
+        {
+            if (!started)
+            {
+                return;
+            }
+
+            expressionSystem.RegisterExpressionChangedCallback(isWhiteBoardBurntExpressionData, SetState);
             SetState();
         }
 
