@@ -51,6 +51,8 @@ namespace ZalveTec.Larry
 
         private static ExpressionSystem expressionSystem;
 
+        private bool started;
+
         public void RegisterSystem(ExpressionSystem expressionSystem)
         {
             PruneTech_PrototypeStateController.expressionSystem = expressionSystem;
@@ -65,6 +67,23 @@ namespace ZalveTec.Larry
 
             // All five expressions share one handler, since the pose depends on which of them are
             // true together.
+            expressionSystem.RegisterExpressionChangedCallback(isChainmailState, SetState);
+            expressionSystem.RegisterExpressionChangedCallback(isCooledState, SetState);
+            expressionSystem.RegisterExpressionChangedCallback(isMoltenState, SetState);
+            expressionSystem.RegisterExpressionChangedCallback(isMirrorState, SetState);
+            expressionSystem.RegisterExpressionChangedCallback(isAluState, SetState);
+
+            SetState();
+            started = true;
+        }
+
+        void OnEnable()
+        {
+            if (!started)
+            {
+                return;
+            }
+
             expressionSystem.RegisterExpressionChangedCallback(isChainmailState, SetState);
             expressionSystem.RegisterExpressionChangedCallback(isCooledState, SetState);
             expressionSystem.RegisterExpressionChangedCallback(isMoltenState, SetState);
