@@ -16,13 +16,18 @@ namespace ZalveTec.Larry
         Button noButton;
 
         /// <summary>
-        /// Listeners are removed only on destroy, so each re-enable adds a second copy of the same
-        /// handler.
+        /// Listeners are added on enable and removed on disable, so each handler is registered once.
         /// </summary>
         void OnEnable()
         {
             yesButton.onClick.AddListener(onYesButtonSubmitted);
             noButton.onClick.AddListener(onNoButtonSubmitted);
+        }
+
+        void OnDisable()
+        {
+            yesButton.onClick.RemoveListener(onYesButtonSubmitted);
+            noButton.onClick.RemoveListener(onNoButtonSubmitted);
         }
 
         void OnDestroy()
