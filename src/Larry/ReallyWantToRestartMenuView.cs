@@ -28,6 +28,12 @@ namespace ZalveTec.Larry
             noButton.onClick.AddListener(onNoButtonSubmitted);
         }
 
+        void OnDisable()
+        {
+            yesButton.onClick.RemoveListener(onYesButtonSubmitted);
+            noButton.onClick.RemoveListener(onNoButtonSubmitted);
+        }
+
         void OnDestroy()
         {
             yesButton.onClick.RemoveListener(onYesButtonSubmitted);
