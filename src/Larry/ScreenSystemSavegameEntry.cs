@@ -53,9 +53,9 @@ namespace ZalveTec.Larry
 
         protected override void onSaveSavegame()
         {
-            // Writes the field directly, so if nothing called getEntry since the last reset, null
-            // is passed to the savegame system.
-            savegameSystem.UpdateSavegameData(savegameID, entry);
+            // Goes through getEntry, so the data is created or read back from the savegame first
+            // if nothing accessed it since the last reset.
+            savegameSystem.UpdateSavegameData(savegameID, getEntry());
         }
 
         protected override void onLoadSavegame()
