@@ -71,8 +71,8 @@ namespace ZalveTec.Larry
 		
 		public override float AnimationCurrent
 		{
-			// Throws if mainTrack is null, which happens when there are no track entries.
-			get { return mainTrack.TrackTime;
+			// Returns 0 if mainTrack is null, which happens when there are no track entries.
+			get { return mainTrack != null ? mainTrack.TrackTime : 0f;
 			}
 			set
 			{
@@ -168,8 +168,9 @@ namespace ZalveTec.Larry
                     entry.AnimationEnd = this.end * entry.Animation.Duration;
 
                     // The current time is wrapped into the new window; if the window has zero
-                    // length, Repeat is given 0.
-                    entry.TrackTime = Mathf.Repeat(entry.AnimationTime, entry.AnimationEnd - entry.AnimationStart) + entry.AnimationStart;
+                    // length, the time is set to the window start.
+                    float length = entry.AnimationEnd - entry.AnimationStart;
+                    entry.TrackTime = (length > 0f ? Mathf.Repeat(entry.AnimationTime, length) : 0f) + entry.AnimationStart;
                 }
             }
 		}
@@ -179,8 +180,9 @@ namespace ZalveTec.Larry
 			foreach (TrackEntry entry in trackEntries)
 			{
 				// All tracks get the same t wrapped into their own range, so tracks of different
-				// lengths may end up at different positions.
-				entry.TrackTime = Mathf.Repeat(t, entry.AnimationEnd - entry.AnimationStart) + entry.AnimationStart;
+				// lengths may end up at different positions. A zero-length range holds its start.
+				float length = entry.AnimationEnd - entry.AnimationStart;
+				entry.TrackTime = (length > 0f ? Mathf.Repeat(t, length) : 0f) + entry.AnimationStart;
 			}
 		}
 		
