@@ -16,7 +16,7 @@ namespace ZalveTec.Larry
 		private List<TrackEntry> trackEntries;
 		
 		private float start;
-		private float previousCurrent;
+		private float previousCurrent = -1f;
 		private float end = 1f;
 		
 		private float timeScale = 1f;
@@ -116,12 +116,17 @@ namespace ZalveTec.Larry
 			if (mainTrack != null)
 			{
 				float current = mainTrack.AnimationTime;
+				// A loop back opens the window below the start again, so events at time 0 fire on
+				// every pass.
+				if (current < previousCurrent)
+				{
+					previousCurrent = -1f;
+				}
 				
 				for (int eventCount = events.Count, i = 0; i < eventCount; i++)
 				{
 					// This is a half-open window (previous, current], so an event fires once per
-					// frame it is crossed; a loop back below previousCurrent skips the events
-					// until the time passes them again.
+					// frame it is crossed.
 					if (previousCurrent < events[i].Time && events[i].Time <= current)
 					{
 						throwAnimationEventOccuredEvent(events[i]);

@@ -23,7 +23,7 @@ namespace ZalveTec.Larry
 		private int currentIndex;
 		private float currentTime;
 		
-		private float previousCurrent;
+		private float previousCurrent = -1f;
 		
 		public SpriteActiveCharacterAnimation(SpriteRenderer renderer, CharacterAnimationReference animationReference, SpriteCharacterAnimationSheet animationSheet): base(animationReference)
 		{
@@ -148,7 +148,12 @@ namespace ZalveTec.Larry
 		public override void CheckEvents(ReadOnlyCollection<CharacterAnimationEvent> events)
 		{
 			// Event times are compared in 0..1 sheet fractions, not in seconds.
-			float current = AnimationCurrent;
+			float length = animationSheet.Sprites.Length;
+			float current = (currentIndex + 1) / length;
+			if (current < previousCurrent)
+			{
+				previousCurrent = currentIndex > 0 ? currentIndex / length : -1f;
+			}
 			
 			for (int eventCount = events.Count, i = 0; i < eventCount; i++)
 			{
