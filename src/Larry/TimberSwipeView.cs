@@ -147,6 +147,7 @@ namespace ZalveTec.Larry
 			{
 				IEnumerator fadeInOperation = fadeInAnimation(profileViewTransform, Vector3.one, fadeInDuration, fadeInEasingType);
 				IEnumerator fadeOutOperation = fadeOutAnimation(profileViewTransform, likeTargetTransform, fadeOutDuration, fadeOutEasingType);
+				throwProfileSelectedEvent();
 				StartCoroutine(swipeTransition(fadeInOperation, fadeOutOperation));
 			}
 		}
