@@ -148,8 +148,8 @@ namespace ZalveTec.Larry
 
 		protected override void onSaveSavegame()
 		{
-			// If the data was never accessed, the entry is still null when it is saved.
-			savegameSystem.UpdateSavegameData(savegameID, entry);
+			// If the data was never accessed, it is loaded first so the stored state is kept.
+			savegameSystem.UpdateSavegameData(savegameID, getEntry());
         }
 
 		protected override void onLoadSavegame()
