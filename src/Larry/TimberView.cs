@@ -189,12 +189,20 @@ namespace ZalveTec.Larry {
 		}
 
 		/// <summary>
-		/// Only non-pointer navigation needs a selected object, and the swipe section is its entry
-		/// point.
+		/// Only non-pointer navigation needs a selected object. The back button is its entry point
+		/// on the match profile page, otherwise the swipe section or the shown tab's button.
 		/// </summary>
 		protected override void updateSelectedGameObject() {
 			if(!InputSystem.IsPointerActive && inputFocus) {
-				EventSystem.current.SetSelectedGameObject(swipeSectionSelectable.gameObject);
+				if(!string.IsNullOrEmpty(currentProfileRef.KeyId)) {
+					EventSystem.current.SetSelectedGameObject(profileBackButton.gameObject);
+				} else if(currentTimberSection == TimberSectionEnum.Profile) {
+					EventSystem.current.SetSelectedGameObject(profileTabButton.gameObject);
+				} else if(currentTimberSection == TimberSectionEnum.Match) {
+					EventSystem.current.SetSelectedGameObject(matchesTabButton.gameObject);
+				} else {
+					EventSystem.current.SetSelectedGameObject(swipeSectionSelectable.gameObject);
+				}
 			}
 		}
 
