@@ -64,7 +64,7 @@ namespace ZalveTec.Larry
     /// </summary>
     public static Color GetColor(Vector3 position)
     {
-      if (Instance.tintmap != null)
+      if (Instance != null && Instance.tintmap != null)
       {
         return Instance.Tintmap.GetColor(position, Instance.tintmapLayerMask);
       }
