@@ -25,6 +25,7 @@ namespace ZalveTec.Larry
         /// so it flickers with speech pauses.
         /// </summary>
         private float volumeThreshhold = 0.005f;
+        private bool started;
 
         public void RegisterSystem(VoiceOverSystem voiceoverSystem)
         {
@@ -41,6 +42,7 @@ namespace ZalveTec.Larry
             // first.
             voiceOverSystem.CharacterVoiceOverStartedEvent += onCharacterVoiceOverStarted;
             voiceOverSystem.CharacterVoiceOverStoppedEvent += onCharacterVoiceOverStopped;
+            started = true;
             targetAudioSource = null;
             // Starts hidden until a matching voice-over begins.
             targetGameObject.SetActive(false);
@@ -50,6 +52,15 @@ namespace ZalveTec.Larry
         {
             voiceOverSystem.CharacterVoiceOverStartedEvent -= onCharacterVoiceOverStarted;
             voiceOverSystem.CharacterVoiceOverStoppedEvent -= onCharacterVoiceOverStopped;
+        }
+
+        private void OnEnable()
+        {
+            if (started)
+            {
+                voiceOverSystem.CharacterVoiceOverStartedEvent += onCharacterVoiceOverStarted;
+                voiceOverSystem.CharacterVoiceOverStoppedEvent += onCharacterVoiceOverStopped;
+            }
         }
 
         private void OnDisable()
