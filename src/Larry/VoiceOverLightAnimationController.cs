@@ -54,6 +54,18 @@ namespace ZalveTec.Larry
             voiceOverSystem.CharacterVoiceOverStoppedEvent -= onCharacterVoiceOverStopped;
         }
 
+        private void OnEnable()
+        {
+            // Start performs the first subscription; this restores it after a disable.
+            if (characterLight == null)
+            {
+                return;
+            }
+
+            voiceOverSystem.CharacterVoiceOverStartedEvent += onCharacterVoiceOverStarted;
+            voiceOverSystem.CharacterVoiceOverStoppedEvent += onCharacterVoiceOverStopped;
+        }
+
         private void OnDisable()
         {
             voiceOverSystem.CharacterVoiceOverStartedEvent -= onCharacterVoiceOverStarted;
