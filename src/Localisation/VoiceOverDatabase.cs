@@ -73,7 +73,7 @@ namespace ZalveTec.Localisation
 
 			LocalisedTextList textList;
 			// An unknown language gives an empty subtitle.
-			if (textListDictionary.TryGetValue(languageReference.KeyId, out textList)) {
+			if (textListDictionary.TryGetValue(languageReference.KeyId, out textList) && textList != null) {
 				return textList.GetText(entryReference.KeyId);
 			}
 			return string.Empty;
