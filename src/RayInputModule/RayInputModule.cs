@@ -95,7 +95,7 @@ namespace ZalveTec.RayInputModule {
 					base.eventSystem.SetSelectedGameObject(null, rayPointerData);
 				}
 				// A miss passes null, so the selection is emptied.
-				base.eventSystem.SetSelectedGameObject(currentOverObject, rayPointerData);
+				base.eventSystem.SetSelectedGameObject(newSelectedObject, rayPointerData);
 			}
 		}
 
