@@ -216,6 +216,7 @@ namespace ZalveTec.SceneTools
                 combinedMeshParent.transform.parent = rendererParent; 
 
                 Mesh combinedMesh = new Mesh();
+                combinedMesh.indexFormat = IndexFormat.UInt32;
                 // Submeshes are merged into one and the matrices applied. Meshes with several
                 // submeshes lose their separate materials.
                 combinedMesh.CombineMeshes(combine, true, true);
