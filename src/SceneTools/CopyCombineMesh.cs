@@ -39,12 +39,12 @@ namespace ZalveTec.SceneTools
         }
 
         /// <summary>
-        /// Groups the listed meshes by shared material, then builds one combined mesh and one child
-        /// GameObject per material. Entries whose renderer or material is null are skipped.
+        /// Groups the listed meshes by shared material and lightmap index, then builds one combined mesh
+        /// and one child GameObject per group. Entries whose renderer or material is null are skipped.
         /// </summary>
         void combine()
         {
-            Dictionary<Material, List<MeshData> > materialData = new Dictionary<Material, List<MeshData>>();
+            Dictionary<KeyValuePair<Material, int>, List<MeshData> > materialData = new Dictionary<KeyValuePair<Material, int>, List<MeshData>>();
 
             int meshDatasLength = meshData.Count;
             for( int c=0; c<meshDatasLength; c++ )
@@ -53,12 +53,13 @@ namespace ZalveTec.SceneTools
                 if( material != null )
                 {
                     List<MeshData> materialMeshData = null;
-                    // The first entry seen for a material creates its list, so a material used by
-                    // several entries still yields only one combined object.
-                    if( materialData.TryGetValue( material, out materialMeshData ) == false )
+                    KeyValuePair<Material, int> key = new KeyValuePair<Material, int>( material, meshData[c].LightmapIndex );
+                    // The first entry seen for a material and lightmap creates its list, so entries
+                    // sharing both still yield only one combined object.
+                    if( materialData.TryGetValue( key, out materialMeshData ) == false )
                     {
                         materialMeshData = new List<MeshData>();
-                        materialData.Add( material, materialMeshData );
+                        materialData.Add( key, materialMeshData );
                     }
                     materialMeshData.Add( meshData[c] );
                 }
@@ -66,7 +67,7 @@ namespace ZalveTec.SceneTools
 
             foreach( var kv in materialData )
             {
-                Material material = kv.Key;
+                Material material = kv.Key.Key;
                 List<MeshData> materialMeshData = kv.Value;
 
                 int meshCount = materialMeshData.Count;
@@ -74,8 +75,8 @@ namespace ZalveTec.SceneTools
                 // is added to it.
                 if( meshCount > 0 )
                 {
-                    // The lightmap index comes from the first entry only. Meshes that share a
-                    // material but were baked into different lightmaps all get this one index.
+                    // All entries in a group share one lightmap index, so the first entry's index
+                    // holds for the whole group.
                     int lightmapIndex = materialMeshData[0].LightmapIndex;
 
                     CombineInstance[]       meshCombineInstance = new CombineInstance[ meshCount ];

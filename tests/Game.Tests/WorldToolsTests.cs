@@ -764,8 +764,8 @@ namespace Game.Tests
             Engine.RunFrame();
 
             Transform bricks = combiner.transform.Find("combine_mesh_Brick"), windows = combiner.transform.Find("combine_mesh_Glass");
-            Assert.Equal(2, combiner.transform.childCount);
-            Assert.Equal(8, bricks.GetComponent<MeshFilter>().sharedMesh.vertices.Length);
+            Assert.Equal(3, combiner.transform.childCount);
+            Assert.Equal(4, bricks.GetComponent<MeshFilter>().sharedMesh.vertices.Length);
             Assert.Equal(3, bricks.GetComponent<MeshRenderer>().lightmapIndex);
             Assert.Same(bricks.GetComponent<MeshRenderer>(), bricks.GetComponent<StaticBatch>().Renderer);
             Assert.Equal(4, windows.GetComponent<MeshFilter>().sharedMesh.vertices.Length);
