@@ -78,10 +78,10 @@ namespace UnityEngine.UI
         public Vector2 spacing { get { return m_Spacing; } set { SetProperty(ref m_Spacing, value); } }
 
         [SerializeField]
-        protected Vector2Int m_ConstraintCount = new Vector2Int();
+        protected Vector2Int m_ConstraintCount = new Vector2Int(1, 1);
 
         /// <summary>
-        /// Setters clamp to at least 1; the serialized default of zero is not clamped, and a zero
+        /// Setters clamp to at least 1; the serialized default is 1 by 1, since a zero
         /// product would divide by zero in page math.
         /// </summary>
         public int constraintCountX { get { return m_ConstraintCount.x; } set { SetProperty(ref m_ConstraintCount, new Vector2Int(Mathf.Max(1, value), m_ConstraintCount.y)); } }
@@ -165,6 +165,11 @@ namespace UnityEngine.UI
                 int cornerX = (int)startCorner % 2;
                 int cornerY = (int)startCorner / 2;
 
+                // total columns and rows across all pages, used for mirroring
+                int pageCount = Mathf.CeilToInt((float)rectChildren.Count / (float)pageContraintCount);
+                int totalCountX = (pageAxis == Axis.Horizontal ? pageCount : 1) * constraintCountX;
+                int totalCountY = (pageAxis == Axis.Vertical ? pageCount : 1) * constraintCountY;
+
                 // get the whole size of the screen, accounting for all pages
                 Vector2 gridSize = getSize(); 
                 Vector2 startOffset = new Vector2(
@@ -177,12 +182,11 @@ namespace UnityEngine.UI
                     int positionX, positionY; // get the tile's xy coordinate in the entire grid, accounting for all pages
                     getPosition(i, out positionX, out positionY);
 
-                    // Mirroring uses a single page's count, so with several pages along that axis
-                    // positions can go negative.
+                    // Mirroring uses the count across all pages, so positions stay within the grid.
                     if (cornerX == 1) // starting at the right hand corner
-                        positionX = constraintCountX - 1 - positionX;
+                        positionX = totalCountX - 1 - positionX;
                     if (cornerY == 1)
-                        positionY = constraintCountY - 1 - positionY;
+                        positionY = totalCountY - 1 - positionY;
 
                     // Place tile in its position, taking padding and spacing into account
                     SetChildAlongAxis(rectChildren[i], 0, startOffset.x + (cellSize[0] + spacing[0]) * positionX, cellSize[0]);
