@@ -61,7 +61,7 @@ namespace ZalveTec.Utils
                 y = temp;
             }
 
-            var size = entries.Length;
+            var size = Mathf.RoundToInt(Mathf.Sqrt(entries.Length));
 
             return y * (size - 1) - (y - 1) * (y - 1 + 1) / 2 + x - y - 1;
         }
