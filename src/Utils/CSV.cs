@@ -20,8 +20,9 @@ namespace ZalveTec.Utils
             if (lines.Length <= 1) return list;
 
             var header = Regex.Split(lines[0], SPLIT_RE);
-            // Stops before the last piece, which is empty when the text ends with CRLF.
-            for (var i = 1; i < lines.Length - 1; i++)
+            // Stops before the last piece only when it is empty, as when the text ends with CRLF.
+            var end = lines[lines.Length - 1].Length == 0 ? lines.Length - 1 : lines.Length;
+            for (var i = 1; i < end; i++)
             {
                 var values = Regex.Split(lines[i], SPLIT_RE);
                 var entry = new Dictionary<string, string>();
