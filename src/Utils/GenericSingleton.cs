@@ -45,7 +45,7 @@ namespace ZalveTec.Utils
         {
             get
             {
-                // Once any instance has been destroyed, this returns null permanently, so late
+                // Once the application has started quitting, this returns null permanently, so late
                 // callers during shutdown don't spawn a fresh object.
                 if (applicationIsQuitting)
                 {
@@ -95,10 +95,18 @@ namespace ZalveTec.Utils
         }
 
         /// <summary>
-        /// Any destruction sets the flag, including a scene unload before quitting, after which
-        /// Instance always returns null.
+        /// Quitting the application sets the flag, after which Instance always returns null;
+        /// destroying the current instance otherwise lets Instance find or create a new one.
         /// </summary>
         private void OnDestroy()
+        {
+            if (instance == this)
+            {
+                instance = null;
+            }
+        }
+
+        private void OnApplicationQuit()
         {
             applicationIsQuitting = true;
         }
