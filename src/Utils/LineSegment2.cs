@@ -83,9 +83,9 @@ namespace ZalveTec.Utils
             var distEndToPoint = Vector2.Distance(p, b);
             var distPointsOfLine = Vector2.Distance(a, b);
 
-            // Mathf.Approximately is relative and tiny near 0, so this tolerance is very tight for
-            // nonzero distances.
-            if (Mathf.Approximately((distStartToPoint + distEndToPoint) - distPointsOfLine, 0))
+            // Mathf.Approximately is relative, so the sum is compared with the length itself and
+            // ordinary rounding in the distances is accepted.
+            if (Mathf.Approximately(distStartToPoint + distEndToPoint, distPointsOfLine))
             {
                 return true;
             }
