@@ -25,7 +25,10 @@ namespace ZalveTec.Utils
         {
             // Snapshot of the material at Start, used to undo runtime edits. Start must run before
             // OnDestroy, or the snapshot is null.
-            blueprintMaterial = new Material(material); 
+            if(material != null)
+            {
+                blueprintMaterial = new Material(material);
+            }
         } 
 
         /// <summary>
@@ -35,7 +38,10 @@ namespace ZalveTec.Utils
         void OnDestroy()
         {
             //reset material
-            material.CopyPropertiesFromMaterial(blueprintMaterial);
+            if(material != null && blueprintMaterial != null)
+            {
+                material.CopyPropertiesFromMaterial(blueprintMaterial);
+            }
         }
         #endregion
  
