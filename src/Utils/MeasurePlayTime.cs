@@ -105,12 +105,13 @@ namespace ZalveTec.Utils
                 RegisterSystem(saveSystem);
             }
 
-            // Unsubscribes and saves on disable as well; OnEnable registers again only if
-            // savegameSystem is still null.
+            // Unsubscribes and saves on disable as well, then clears savegameSystem so OnEnable
+            // registers again.
             savegameSystem.SavegameLoadEvent -= OnLoadSavegame;
             savegameSystem.SavegameSaveEvent -= OnSaveSavegame;
             savegameSystem.UnloadSavegameDataEvent -= OnUnloadSavegameData;
             OnSaveSavegame();
+            savegameSystem = null;
         }
 
         /// <summary>
