@@ -34,9 +34,12 @@ namespace ZalveTec.Utils
 
         public void Dispose()
         {
-            // Destroys the parent transform's GameObject, and every child under it, even though
-            // that object was passed in by the caller.
-            UnityEngine.Object.Destroy(poolTransform.gameObject);
+            // Destroys only the pooled objects; the parent transform passed in by the caller is left intact.
+            foreach (T obj in objects)
+            {
+                UnityEngine.Object.Destroy(obj.gameObject);
+            }
+            objects.Clear();
         }
     }
 }
