@@ -12,7 +12,7 @@ namespace ZalveTec.Utils
     public class ReorderableList<T> : IList<T>
     {
         [SerializeField]
-        private List<T> list;
+        private List<T> list = new List<T>();
 
         private Vector2 vec;
 
