@@ -21,9 +21,8 @@ namespace ZalveTec.Utils
 
         void Update()
         {
-            // rotV is a world axis, but Rotate uses local space. These agree only when the start
-            // rotation is the identity.
-            cachedTransform.Rotate( rotV, Speed * Time.deltaTime );
+            // rotV is a world axis, so Rotate is told to use world space.
+            cachedTransform.Rotate( rotV, Speed * Time.deltaTime, Space.World );
         }
 
         public void SetAxis( AxisName axis )
