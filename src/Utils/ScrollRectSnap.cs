@@ -154,7 +154,7 @@ namespace ZalveTec.Utils
         }
 
         /// <summary>
-        /// Gives each item an equal share of the content's length along the scroll axis; the other
+        /// Gives each item an equal share of the viewport's length along the scroll axis; the other
         /// axis keeps the child's current size.
         /// </summary>
         private void updateListItemsSize()
@@ -168,14 +168,13 @@ namespace ZalveTec.Utils
                 {
                     case ScrollDirection.Horizontal:
                         scrollRectSize = cachedScrollRectTransform.rect.width;
-                        // Divides the content's own width, not the viewport's, so scrollRectSize
-                        // goes unused.
-                        newItemSize = listContentRectTransform.rect.width / items;
+                        // Divides the viewport's width by the number of items visible at once.
+                        newItemSize = scrollRectSize / itemsVisibleAtOnce;
                         break;
 
                     case ScrollDirection.Vertical:
                         scrollRectSize = cachedScrollRectTransform.rect.height;
-                        newItemSize = listContentRectTransform.rect.height / items;
+                        newItemSize = scrollRectSize / itemsVisibleAtOnce;
                         break;
                 }
 
