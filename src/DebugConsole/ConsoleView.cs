@@ -31,6 +31,18 @@ namespace ZalveTec.DebugConsole
         }
 
         /// <summary>
+        /// Subscribes again after a disable; the first subscription is made in Start.
+        /// </summary>
+        void OnEnable()
+        {
+            if (consoleController != null)
+            {
+                consoleController.VisibilityChangedEvent += onVisibilityChanged;
+                consoleController.LogChangedEvent += onLogChanged;
+            }
+        }
+
+        /// <summary>
         /// Unsubscribes here and again in OnDestroy; removing a handler that is not subscribed does
         /// nothing, so the second removal is harmless.
         /// </summary>
