@@ -36,6 +36,7 @@ namespace ZalveTec.Larry
         bool idleState;
         Spine.TrackEntry idleTrack;
         float idleCoolDown;
+        bool started;
 
 
         public void RegisterSystem(ExpressionSystem expressionSystem)
@@ -54,12 +55,23 @@ namespace ZalveTec.Larry
             // shows or hides the pigeon.
             expressionSystem.RegisterExpressionChangedCallback(pidgeonActiveExpression, setState);
             setState();
+            started = true;
+        }
+
+        void OnEnable()
+        {
+            if (!started)
+            {
+                return;
+            }
+
+            expressionSystem.RegisterExpressionChangedCallback(pidgeonActiveExpression, setState);
+            setState();
         }
 
         void OnDisable()
         {
-            // Deregisters on disable as well as destroy; Start is not run again on re-enable, so
-            // the callback stays off after a disable.
+            // Deregisters on disable as well as destroy; OnEnable registers again.
             expressionSystem.DeregisterExpressionChangedCallback(pidgeonActiveExpression, setState);
         }
 
