@@ -21,6 +21,7 @@ namespace ZalveTec.Larry
 		static ActionSystem actionSystem = default;
 
 		bool isSkipping = default;
+		bool started = default;
 
 		public void RegisterSystem(VariableSystem variableSystem) => Pier69Amusement_BearAnimationController.variableSystem = variableSystem;
 
@@ -51,6 +52,16 @@ namespace ZalveTec.Larry
 	
 			actionSystem.StartedSkippingEvent +=onStartedSkipping;
 			actionSystem.StoppedSkippingEvent +=onStoppedSkipping;
+			started = true;
+		}
+
+		void OnEnable() 
+		{
+			if(started) 
+			{
+				actionSystem.StartedSkippingEvent +=onStartedSkipping;
+				actionSystem.StoppedSkippingEvent +=onStoppedSkipping;
+			}
 		}
 
 		void OnDestroy() 
@@ -61,7 +72,7 @@ namespace ZalveTec.Larry
 
 		/// <summary>
 		/// Both disable and destroy remove the handlers, so a disabled bear stops tracking skip
-		/// state.
+		/// state until OnEnable adds them again.
 		/// </summary>
 		void OnDisable() 
 		{
