@@ -35,9 +35,9 @@ namespace ZalveTec  {
 
 			GameObject eventGameObject {
 				get {
-                    // Pointer id -1 is Unity's left mouse pointer, so the object under its last
-                    // raycast wins over the selected object.
-                    PointerEventData eventData = GetLastPointerEventData(-1);
+                    // The object under the left mouse pointer's last raycast wins over the
+                    // selected object.
+                    PointerEventData eventData = GetLastPointerEventData(kMouseLeftId);
                     if (eventData != null && eventData.pointerCurrentRaycast.gameObject != null) {
                         return eventData.pointerCurrentRaycast.gameObject;
 					}

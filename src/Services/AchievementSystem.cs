@@ -77,7 +77,7 @@ namespace ZalveTec.Services
 				case AchievementTypeEnum.Count:
 					// Counts unlock once they reach the target, inclusive. Example: 5 with a
 					// target of 5 is unlocked.
-					int currentValue = (int)playerPrefsSystem.GetInt(condition.Counter);
+					int currentValue = playerPrefsSystem.GetInt(condition.Counter);
 					unlocked = currentValue >= condition.Target;
 					break;
 				case AchievementTypeEnum.Simple:
@@ -126,7 +126,7 @@ namespace ZalveTec.Services
 						backendHandler.UpdateBitfieldAchievement(entr.EntryKey.KeyID, new string(bitfield));
 						break;
 					case AchievementTypeEnum.Count:
-						backendHandler.UpdateCountAchievement(entr.EntryKey.KeyID, (int)playerPrefsSystem.GetInt(condition.Counter));
+						backendHandler.UpdateCountAchievement(entr.EntryKey.KeyID, playerPrefsSystem.GetInt(condition.Counter));
 						break;
 					case AchievementTypeEnum.Simple:
 						backendHandler.UpdateSimpleAchievement(entr.EntryKey.KeyID, playerPrefsSystem.GetBool(condition.Condition));
@@ -171,7 +171,7 @@ namespace ZalveTec.Services
 							}
 							break;
 						case AchievementTypeEnum.Count:
-							int currentValue = (int)playerPrefsSystem.GetInt(condition.Counter);
+							int currentValue = playerPrefsSystem.GetInt(condition.Counter);
 							// Keeps the higher count. Example: local 3 and remote 7 become 7.
 							playerPrefsSystem.SetInt(condition.Counter, Mathf.Max(currentValue, state.CountValue));
 							break;

@@ -237,9 +237,8 @@ namespace UnityEngine.UI
                     break;
             }
 
-            // Integer division already floors, so the float cast changes nothing; e.g. index 7
-            // with 6 per page is page 1.
-            int currentPage = Mathf.FloorToInt((float)(i / pageContraintCount));
+            // e.g. index 7 with 6 per page is page 1.
+            int currentPage = i / pageContraintCount;
             switch (pageAxis)
             {
                 case Axis.Horizontal:
