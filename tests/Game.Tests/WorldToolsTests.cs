@@ -748,7 +748,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void CopyCombineBuildsOneBatchedChildPerMaterialFromTheListedMeshes()
+        public void CopyCombineBuildsOneBatchedChildPerMaterialAndLightmapFromTheListedMeshes()
         {
             Material brick = new Material(Shader.Find("Standard")) { name = "Brick" }, glass = new Material(Shader.Find("Standard")) { name = "Glass" };
             Transform set = new GameObject("Set").transform;
