@@ -46,6 +46,10 @@ namespace ZalveTec.FSM
         public delegate bool TransitionCondition();
 
         private Dictionary<T, List<Transition>> transitionMap;
+        /// <summary>
+        /// The states reached in the current LateUpdate; kept between frames so none allocates.
+        /// </summary>
+        private readonly HashSet<T> visited = new HashSet<T>();
 
         /// <summary>
         /// Transitions added after the machine has started are ignored without a warning.
@@ -123,7 +127,7 @@ namespace ZalveTec.FSM
         {
             T candidate = activeState;
             List<Transition> transitions = null;
-            HashSet<T> visited = new HashSet<T>();
+            visited.Clear();
             visited.Add(candidate);
 
             while (transitionMap.TryGetValue(candidate, out transitions) && getTransition(transitions, out candidate) && visited.Add(candidate) && changeState(candidate))
