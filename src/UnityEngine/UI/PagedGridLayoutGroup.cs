@@ -166,9 +166,7 @@ namespace UnityEngine.UI
                 int cornerY = (int)startCorner / 2;
 
                 // total columns and rows across all pages, used for mirroring
-                int pageCount = Mathf.CeilToInt((float)rectChildren.Count / (float)pageContraintCount);
-                int totalCountX = (pageAxis == Axis.Horizontal ? pageCount : 1) * constraintCountX;
-                int totalCountY = (pageAxis == Axis.Vertical ? pageCount : 1) * constraintCountY;
+                Vector2Int totalCount = getTotalConstraintCount();
 
                 // get the whole size of the screen, accounting for all pages
                 Vector2 gridSize = getSize(); 
@@ -184,9 +182,9 @@ namespace UnityEngine.UI
 
                     // Mirroring uses the count across all pages, so positions stay within the grid.
                     if (cornerX == 1) // starting at the right hand corner
-                        positionX = totalCountX - 1 - positionX;
+                        positionX = totalCount.x - 1 - positionX;
                     if (cornerY == 1)
-                        positionY = totalCountY - 1 - positionY;
+                        positionY = totalCount.y - 1 - positionY;
 
                     // Place tile in its position, taking padding and spacing into account
                     SetChildAlongAxis(rectChildren[i], 0, startOffset.x + (cellSize[0] + spacing[0]) * positionX, cellSize[0]);
@@ -196,19 +194,27 @@ namespace UnityEngine.UI
         }
 
         /// <summary>
-        /// Total size of every page laid side by side along pageAxis, e.g. 7 children, 3 by 2 per
-        /// page, horizontal paging: 2 pages, 6 by 2 cells.
+        /// Columns and rows of every page laid side by side along pageAxis, e.g. 7 children, 3 by
+        /// 2 per page, horizontal paging: 2 pages, 6 by 2 cells.
         /// </summary>
-        private Vector2 getSize()
+        private Vector2Int getTotalConstraintCount()
         {
             // get the total amount of pages
             int pageCount = Mathf.CeilToInt((float)rectChildren.Count / (float)pageContraintCount);
 
             // add the page count to the appropriate axis
-            Vector2Int actualConstraintCount = new Vector2Int(
+            return new Vector2Int(
                 (pageAxis == Axis.Horizontal ? pageCount : 1) * constraintCountX,
                 (pageAxis == Axis.Vertical ? pageCount : 1) * constraintCountY
             );
+        }
+
+        /// <summary>
+        /// Total size of every page laid side by side along pageAxis.
+        /// </summary>
+        private Vector2 getSize()
+        {
+            Vector2Int actualConstraintCount = getTotalConstraintCount();
 
             return new Vector2(
                 actualConstraintCount.x * (cellSize.x + spacing.x) - spacing.x, // subtract spacing.x at the end because last element does not need spacing
