@@ -40,8 +40,8 @@ public class CameraSwitch : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // GetKey is true while held, so holding a key steps through one camera per frame. Holding
-        // next and previous together cancels out.
+        // GetKeyDown is true only in the frame a key goes down, so each press steps one camera.
+        // Pressing next and previous together cancels out.
         if (IsKeyPressed(NextCameraKeys))
         {
             cameraId++;
@@ -64,7 +64,10 @@ public class CameraSwitch : MonoBehaviour
         // first switch.
         if (currentCamera != newCamera)
         {
-            currentCamera.gameObject.SetActive(false);
+            if (currentCamera != null)
+            {
+                currentCamera.gameObject.SetActive(false);
+            }
             newCamera.gameObject.SetActive(true);
             currentCamera = newCamera;
         }
@@ -76,7 +79,7 @@ public class CameraSwitch : MonoBehaviour
         // An empty key array never counts as pressed.
         foreach (var keyCode in keyCodes)
         {
-            isKeyPressed = UnityEngine.Input.GetKey(keyCode);
+            isKeyPressed = UnityEngine.Input.GetKeyDown(keyCode);
             if (isKeyPressed)
             {
                 break;

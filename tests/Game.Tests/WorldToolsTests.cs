@@ -361,6 +361,15 @@ namespace Game.Tests
             Input.QueueEvent("Backspace");
             Engine.RunFrame();
             Assert.Equal(new[] { false, false, true }, views.Select(v => v.gameObject.activeSelf).ToArray());
+            Input.QueueEvent("down Tab");
+            Engine.RunFrames(3);
+            Input.QueueEvent("up Tab");
+            Assert.Equal(new[] { true, false, false }, views.Select(v => v.gameObject.activeSelf).ToArray());
+
+            Camera[] others = { new GameObject("D").AddComponent<Camera>(), new GameObject("E").AddComponent<Camera>() };
+            Placed<CameraSwitch>("Switch without default", Vector3.zero, ("Cameras", others), ("NextCameraKeys", new KeyCode[0]), ("PreviousCamera", new KeyCode[0]));
+            Engine.RunFrame();
+            Assert.Equal(new[] { true, false }, others.Select(v => v.gameObject.activeSelf).ToArray());
 
             Transform head = Placed<GamepadLook>("Head", Vector3.zero).transform;
             Input.QueueEvent("axis GamePad_Rotation_Horizontal 1");
