@@ -29,14 +29,14 @@ public class LeftysBarRoom_SparkParticleController : MonoBehaviour
         // Play and Stop.
         sparksActive = expressionSystem.Evaluate(sparksActiveExpression);
 
-        // A true result stops the particles and a false result plays them.
+        // A true result plays the particles and a false result stops them.
         if (sparksActive)
         {
-            particleSystem.Stop();
+            particleSystem.Play();
         }
         else
         {
-            particleSystem.Play();
+            particleSystem.Stop();
         }
     }
 

@@ -349,7 +349,7 @@ namespace Game.Tests
             Placed<LeftsBarRoom_TVAnimationController>("TV", "{}", ("gameObjectList", channels));
             ParticleSystem sparks = new GameObject("Sparks").AddComponent<ParticleSystem>();
             LeftysBarRoom_SparkParticleController sparkController = Placed<LeftysBarRoom_SparkParticleController>("Spark controller",
-                "{'sparksActiveExpression':" + BoolExpression("var-sparks", true) + "}", ("particleSystem", sparks));
+                "{'sparksActiveExpression':" + BoolExpression("var-sparks", false) + "}", ("particleSystem", sparks));
             SkeletonAnimation steam = Skeleton("Steam", "", "steam:1");
             LeftysBarRoom_SteamAnimationController steamController = Placed<LeftysBarRoom_SteamAnimationController>("Steam controller", "{'steamAnimation':'steam','breweryStateExpression':" +
                 BoolExpression("var-brewery", false) + ",'steamSFX':{'name':'hiss','m_Length':30}}", ("steamSkeletonAnimation", steam));
