@@ -140,8 +140,12 @@ namespace ZalveTec.Localisation {
 			return voiceOverDB.GetSubtitle(textLanguage, voReference);
 		}
 
+		/// <summary>
+		/// Gives an empty string until Start has chosen the text language; the change event then
+		/// lets labels enabled before it update.
+		/// </summary>
 		public string GetText( CBDatabaseRef textReference ) {
-			return textDB.GetText(textLanguage, textReference);
+			return textLanguage == null ? string.Empty : textDB.GetText(textLanguage, textReference);
 		}
 
 		private void onPlayerPrefsChanged( CBDatabaseRef playerPrefRef ) {
