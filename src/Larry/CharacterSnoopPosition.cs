@@ -83,7 +83,7 @@ namespace ZalveTec.Larry
         private void onHotspotChangedEvent(HotspotComponent hotspot)
         { 
             // Unsubscribes from the old hotspot before switching, so only one hotspot ever drives
-            // the marker; a null hotspot leaves the last state in place.
+            // the marker; a null hotspot hides it.
             if (currentHotspot != hotspot)
             {
                 if (currentHotspot != null)
@@ -97,6 +97,10 @@ namespace ZalveTec.Larry
                 {
                     currentHotspot.HotspotStateChangedEvent += onHotspotEnabled;
                     onHotspotEnabled(currentHotspot.IsActive ? EnableStateEnum.Enable : EnableStateEnum.Disable);
+                }
+                else
+                {
+                    onHotspotEnabled(EnableStateEnum.Disable);
                 }
             }
         }

@@ -838,6 +838,14 @@ namespace Game.Tests
             Assert.Equal(Vector3.zero, bartenderMarker.localScale);
             Engine.RunFor(0.3f);
             Assert.True(bartenderMarker.localScale.x >= 0.99f);
+            CharacterComponent bartender = Character("char-bartender");
+            HotspotComponent bartenderHotspot = bartender.GetHotspotComponent();
+            bartender.SetHotspot(null);
+            Engine.RunFor(0.25f);
+            Assert.Equal(Vector3.zero, bartenderMarker.localScale);
+            bartender.SetHotspot(bartenderHotspot);
+            Engine.RunFor(0.25f);
+            Assert.True(bartenderMarker.localScale.x >= 0.99f);
             Sys<GlobalStateSystem>().SetGameState(DbRef("state-ingame-menu"));
             Assert.Equal(VisibilityStateEnum.Hide, snoops.GetSnoopState());
             Sys<GlobalStateSystem>().SetGameState(DbRef("state-ingame"));
