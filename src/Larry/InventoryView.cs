@@ -393,8 +393,9 @@ namespace ZalveTec.Larry
 
         private void onItemAddedEvent(CBDatabaseRef inventoryRef, CBDatabaseRef itemRef)
         {
-            // Items added to inventories other than the current one are ignored.
-            if (inventorySystem.GetCurrentInventory().KeyId == inventoryRef.KeyId)
+            // Items added to inventories other than the current one, or before there is one, are
+            // ignored.
+            if (inventorySystem.GetCurrentInventory() != null && inventorySystem.GetCurrentInventory().KeyId == inventoryRef.KeyId)
             {
                 InventoryItemButton itemButton = createItemButton(itemRef);
 
@@ -409,7 +410,7 @@ namespace ZalveTec.Larry
 
         private void onItemRemovedEvent(CBDatabaseRef inventoryRef, CBDatabaseRef itemRef)
         {
-            if (inventorySystem.GetCurrentInventory().KeyId == inventoryRef.KeyId)
+            if (inventorySystem.GetCurrentInventory() != null && inventorySystem.GetCurrentInventory().KeyId == inventoryRef.KeyId)
             {
                 InventoryItemButton itemButton = destroyItemButton(itemRef);
 
@@ -487,9 +488,10 @@ namespace ZalveTec.Larry
 
             InventoryItemButton itemButton;
 
-            // Notifications of other types or other inventories are ignored, as are items that
-            // have no button.
+            // Notifications of other types or other inventories, or before the view has an
+            // inventory, are ignored, as are items that have no button.
             if (itemNotificationData != null && 
+                inventoryRef != null &&
                 inventoryRef.KeyId == itemNotificationData.Inventory.KeyId && 
                 itemButtons.TryGetValue(itemNotificationData.Item.KeyId, out itemButton))
             {
@@ -504,6 +506,7 @@ namespace ZalveTec.Larry
             InventoryItemButton itemButton;
 
             if (itemNotificationData != null && 
+                inventoryRef != null &&
                 inventoryRef.KeyId == itemNotificationData.Inventory.KeyId && 
                 itemButtons.TryGetValue(itemNotificationData.Item.KeyId, out itemButton))
             {

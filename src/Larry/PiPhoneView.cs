@@ -389,13 +389,13 @@ namespace ZalveTec.Larry {
 
         private void updateNotifications() {
             var inventoryRef = inventorySystem.GetCurrentInventory();
-            // Only inventory notifications for the current inventory are counted. The KeyId match
-            // drops entries that belong to other inventories, so their count changes when
-            // onInventoryChangedEvent fires.
+            // Only inventory notifications for the current inventory are counted, none before there
+            // is one. The KeyId match drops entries that belong to other inventories, so their
+            // count changes when onInventoryChangedEvent fires.
             var inventoryNotifications = notifications
                 .FindAll(d => d.SenderApp == NotificationsAppEnum.Inventory && d is InventoryItemNotificationData)
                 .ConvertAll(t => t as InventoryItemNotificationData)
-                .FindAll(d => d.Inventory.KeyId == inventoryRef.KeyId);
+                .FindAll(d => inventoryRef != null && d.Inventory.KeyId == inventoryRef.KeyId);
             inventoryNotificationDisplay.UpdateCounter(inventoryNotifications.Count);
 
             var unterNotifications = notifications.FindAll(d => d.SenderApp == NotificationsAppEnum.Unter && d is UnterLocationUnlockedNotificationData).ConvertAll(t => t as UnterLocationUnlockedNotificationData);
