@@ -8,7 +8,7 @@ namespace ZalveTec.Platforms {
 	[CBStatementMenuEntry("Global/Platform/Set Platform")]
 	public class SetPlatformCommand : CBCommand, CBComponent<PlatformSystem> {
 		[SerializeField]
-		[CBDatabaseRefType(typeof(PlatformSystem))]
+		[CBDatabaseRefType(typeof(PlatformsDatabase))]
 		private CBDatabaseRef platformRef;
 
 		private static PlatformSystem platformSystem;
